@@ -1,0 +1,10 @@
+namespace PellaRel.ZALSAREL.CoreLibrary.Display.Collage
+{
+    public class DisplayCollage
+    {
+        public DisplayCollage()
+        {
+
+        }
+    }
+}

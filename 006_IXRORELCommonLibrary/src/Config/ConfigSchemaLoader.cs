@@ -1,0 +1,9 @@
+namespace IXROREL.CommonLibrary.Config
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    internal class ConfigSchemaLoader
+    {
+    }
+}

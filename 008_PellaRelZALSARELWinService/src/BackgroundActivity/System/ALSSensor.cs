@@ -1,0 +1,30 @@
+using PellaRel.ZALSAREL.CoreLibrary.SystemInformation;
+using LogFilters = PellaRel.ZALSAREL.CoreLibrary.Logging.LogFilters;
+using LogLevel = PellaRel.ZALSAREL.CoreLibrary.Logging.LogLevel;
+using LoggingServices = PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices;
+
+namespace PellaRel.ZALSAREL.WinService.BackgroundActivity.System
+{
+    public class ALSSensor
+    {
+        /// <summary>
+        /// Exceptions from the availability check are logged to file only and not rethrown, so
+        /// callers continue without it.
+        /// </summary>
+        public async Task Invoke()
+        {
+            // The result of the availability call is not stored, so this stays false on every
+            // path.
+            var isSensorAvailable = false;
+            try
+            {
+                await AlsSensorAvailability.AlsSensorAvailableAsync();
+            }
+            catch (Exception ex)
+            {
+                isSensorAvailable = false;
+                LoggingServices.Instance.WriteLine<ALSSensor>("AlsSensor.Invoke. Exception:" + ex.Message + ex.InnerException, LogLevel.Error, filter: LogFilters.File);
+            }
+        }
+    }
+}
