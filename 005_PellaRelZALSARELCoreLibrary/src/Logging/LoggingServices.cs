@@ -1,8 +1,9 @@
+using IXROREL.CommonLibrary.Config;
+using IXROREL.CommonLibrary.Logging;
 using NLog;
-using PellaRel.ZALSAREL.CoreLibrary.Config;
-using PellaRel.ZALSAREL.CoreLibrary.CQL;
 using System;
-using static PellaRel.ZALSAREL.CoreLibrary.Config.ConfigService;
+using static IXROREL.CommonLibrary.Config.ConfigService;
+using LogLevel = IXROREL.CommonLibrary.Logging.LogLevel;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Logging
 {

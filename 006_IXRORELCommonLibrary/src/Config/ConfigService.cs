@@ -1,5 +1,6 @@
 using IXROREL.CommonLibrary.Logging;
 using Newtonsoft.Json.Linq;
+using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using System;
 using System.IO;
 using Windows.Storage;

@@ -1,7 +1,8 @@
 namespace IXROREL.CommonLibrary.Logging
 {
     /// <summary>
-    /// Ordered from least to most severe, implicitly numbered 0-5.
+    /// Verbose to Fatal are ordered from least to most severe, implicitly numbered 0-5; Trace and
+    /// Critical follow.
     /// </summary>
     public enum LogLevel
     {
@@ -10,6 +11,8 @@ namespace IXROREL.CommonLibrary.Logging
         Info,
         Warning,
         Error,
-        Fatal
+        Fatal,
+        Trace,
+        Critical
     }
 }

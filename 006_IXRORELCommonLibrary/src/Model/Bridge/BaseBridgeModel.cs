@@ -1,0 +1,9 @@
+namespace IXROREL.CommonLibrary.Model.Bridge
+{
+    /// <summary>
+    /// Base of the bridge messages.
+    /// </summary>
+    public class BaseBridgeModel
+    {
+    }
+}
