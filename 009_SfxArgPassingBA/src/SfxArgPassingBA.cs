@@ -4,6 +4,8 @@ using System.Text;
 
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
+[assembly: BootstrapperApplication(typeof(SfxArgPassingBA.SfxArgPassingBA))]
+
 namespace SfxArgPassingBA
 {
     public class SfxArgPassingBA : BootstrapperApplication
