@@ -1,4 +1,3 @@
-using System.Corp.IGCC.Backlight;
 namespace PellaRel.ZALSAREL.CoreLibrary.Model.Backend
 {
     /// <summary>
