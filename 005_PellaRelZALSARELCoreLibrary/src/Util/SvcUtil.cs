@@ -9,5 +9,5 @@ public static class SvcUtil
     /// <summary>
     /// Result code serialised as JSON, the string counterpart of COMUtil.GetCode.
     /// </summary>
-    public static string GetCode(int code) => JsonConvert.SerializeObject(new SvcReturnData{ Code = code });
+    public static string GetCode(int code) => JsonConvert.SerializeObject(new ReturnData{ Code = code });
 }
