@@ -1,5 +1,4 @@
 using System;
-using System.Management;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
 {
