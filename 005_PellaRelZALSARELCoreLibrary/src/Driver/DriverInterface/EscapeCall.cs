@@ -16,7 +16,6 @@ using PellaRel.ZALSAREL.CoreLibrary.SystemInformation.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 
 using Newtonsoft.Json;
-using static PellaRel.ZALSAREL.CoreLibrary.Driver.Native.VcpDisplayFeatures;
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface
 {
     public class EscapeCall

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Validation;
 using PellaRel.ZALSAREL.CoreLibrary.Power.Model;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.PowerDataLegacy;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;

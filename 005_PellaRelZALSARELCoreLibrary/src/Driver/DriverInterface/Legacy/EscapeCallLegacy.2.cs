@@ -6,9 +6,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
     using PellaRel.ZALSAREL.CoreLibrary.Display.Manager;
     using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
     using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model;
-    using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.DisplayDataLegacy;
+    using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.DisplayDataLegacy;
     using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
-    using PellaRel.ZALSAREL.CoreLibrary.Driver.Native.Structs;
     using PellaRel.ZALSAREL.CoreLibrary.Logging;
     using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
     using static PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods;

@@ -6,8 +6,6 @@ using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-using PellaRel.ZALSAREL.CoreLibrary.Feature;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Helpers;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.ColorDataLegacy;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.DisplayDataLegacy;
 

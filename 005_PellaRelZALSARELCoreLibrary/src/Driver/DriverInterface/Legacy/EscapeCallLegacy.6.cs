@@ -7,14 +7,10 @@ using PellaRel.ZALSAREL.CoreLibrary.D3D.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
-using PellaRel.ZALSAREL.CoreLibrary.DTSFeatureProvider;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
-using PellaRel.ZALSAREL.CoreLibrary.Model.Hardware;
-using PellaRel.ZALSAREL.CoreLibrary.MTO.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Power.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Registry;
-using PellaRel.ZALSAREL.CoreLibrary.WindowsNative;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy

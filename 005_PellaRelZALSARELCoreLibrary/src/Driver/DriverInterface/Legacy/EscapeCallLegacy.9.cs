@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.HDMIDataLegacy;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.OverrideOutputFormatLegacy;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.PowerDataLegacy;
+using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.HDMIDataLegacy;
+using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.OverrideOutputFormatLegacy;
+using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.PowerDataLegacy;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
@@ -125,12 +125,12 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
                     return GFXNTSTATUS.InvalidParameters;
                 }
 
-                IGCC_GET_SET_OVERRIDE_OUTPUTFORMAT argument = new IGCC_GET_SET_OVERRIDE_OUTPUTFORMAT();
+                ZALSAREL_GET_SET_OVERRIDE_OUTPUTFORMAT argument = new ZALSAREL_GET_SET_OVERRIDE_OUTPUTFORMAT();
                 argument.ulDisplayUID = displayID;
                 argument.OpType = CUI_ESC_OPERATION_TYPE.CUI_ESC_COLORSPACE_OPTYPE_GET;
 
                 var header = GetDisplayHeader(CUI_COM_FUNCTIONS.COM_ESC_GET_SET_OVERRIDE_OUTPUT_FORMAT);
-                ntStatus = DriverInterface<IGCC_GET_SET_OVERRIDE_OUTPUTFORMAT>.InvokeDriverEscape(AdapterID, header, ref argument, false);
+                ntStatus = DriverInterface<ZALSAREL_GET_SET_OVERRIDE_OUTPUTFORMAT>.InvokeDriverEscape(AdapterID, header, ref argument, false);
                 if (ntStatus == GFXNTSTATUS.Success)
                 {
                     // The supported masks are copied only when the driver reports a nonzero mask,
@@ -170,14 +170,14 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
                     return GFXNTSTATUS.InvalidParameters;
                 }
 
-                IGCC_GET_SET_OVERRIDE_OUTPUTFORMAT argument = new IGCC_GET_SET_OVERRIDE_OUTPUTFORMAT();
+                ZALSAREL_GET_SET_OVERRIDE_OUTPUTFORMAT argument = new ZALSAREL_GET_SET_OVERRIDE_OUTPUTFORMAT();
                 argument.ulDisplayUID = displayID;
                 argument.OpType = CUI_ESC_OPERATION_TYPE.CUI_ESC_COLORSPACE_OPTYPE_SET;
                 argument.stOverrideBpc = overrideOutputFormat.OutputBPC;
                 argument.stOverrideEncodingFormat = overrideOutputFormat.OutputEncoding;
 
                 var header = GetDisplayHeader(CUI_COM_FUNCTIONS.COM_ESC_GET_SET_OVERRIDE_OUTPUT_FORMAT);
-                ntStatus = DriverInterface<IGCC_GET_SET_OVERRIDE_OUTPUTFORMAT>.InvokeDriverEscape(AdapterID, header, ref argument, false);
+                ntStatus = DriverInterface<ZALSAREL_GET_SET_OVERRIDE_OUTPUTFORMAT>.InvokeDriverEscape(AdapterID, header, ref argument, false);
             }
             catch (Exception)
             {

@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using PellaRel.ZALSAREL.CoreLibrary.Controls.WidgetCommunication.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Collage;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Manager;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;

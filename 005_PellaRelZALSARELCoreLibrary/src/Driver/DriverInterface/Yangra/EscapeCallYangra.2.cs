@@ -6,9 +6,6 @@ using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Config;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.E2E.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Model.Collage;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 using NTStatus = PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods.NTStatus;
 

@@ -7,7 +7,6 @@ using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
-using PellaRel.ZALSAREL.CoreLibrary.Model.Backend.Interfaces;
 using PellaRel.ZALSAREL.CoreLibrary.Registry;
 using System;
 using System.Linq;

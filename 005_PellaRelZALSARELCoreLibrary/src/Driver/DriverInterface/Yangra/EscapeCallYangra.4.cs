@@ -1,16 +1,13 @@
 using Newtonsoft.Json;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Diagnostics;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
-using PellaRel.ZALSAREL.CoreLibrary.IPC.EventAggregatorLite;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 using PellaRel.ZALSAREL.CoreLibrary.Power.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Power.PowerService.Helper;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -211,7 +208,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
             //check for Control API support
             controlAPIHandler = new ControlAPIHandler();
             var result = controlAPIHandler.Initialize();
-            if (result == Status.Success)
+            if (result == ctl_result_t.CTL_RESULT_SUCCESS)
             {
                 AdapterProperties adapterProperties = new AdapterProperties();
                 // The returned properties are not read. Only a successful Initialize marks Control

@@ -1,14 +1,10 @@
-using PellaRel.ZALSAREL.CoreLibrary.Agent.Common.Utility;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Common.Utility;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model.DisplayDataYangra;
+using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model.DisplayDataYangra;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
-using PellaRel.ZALSAREL.CoreLibrary.Model.Common;
-using PellaRel.ZALSAREL.CoreLibrary.Model.Common.AppRegistry;
 using System;
 using System.Collections.Generic;
 using System.Linq;

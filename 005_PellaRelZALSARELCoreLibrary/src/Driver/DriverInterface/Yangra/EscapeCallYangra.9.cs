@@ -1,9 +1,6 @@
 using Microsoft.Win32;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.MethodsInterface.Interface;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.Native.Structs;
-using PellaRel.ZALSAREL.CoreLibrary.HelperClasses;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 using System;
