@@ -45,6 +45,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.Native
         /// Predefined registry root, sign-extended as in the Windows headers.
         /// </summary>
         public static readonly IntPtr HKEY_LOCAL_MACHINE = new IntPtr(unchecked((int)0x80000002));
+        public static readonly IntPtr HKEY_CURRENT_USER = new IntPtr(unchecked((int)0x80000001));
 
         /// <summary>
         /// Power settings subgroup of the graphics driver and its power plan setting, whose index
@@ -181,6 +182,13 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.Native
 
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, EntryPoint = "RegQueryValueExW")]
         public static extern WinError RegQueryValueEx(IntPtr hKey, string lpValueName, IntPtr lpReserved, ref int lpType, IntPtr lpData, ref int lpcbData);
+
+        [DllImport("advapi32.dll", CharSet = CharSet.Unicode, EntryPoint = "RegCreateKeyExW")]
+        public static extern WinError RegCreateKeyEx(IntPtr hKey, string subKey, uint reserved, string lpClass, uint options, uint samDesired,
+            IntPtr lpSecurityAttributes, out IntPtr phkResult, out uint lpdwDisposition);
+
+        [DllImport("advapi32.dll", CharSet = CharSet.Unicode, EntryPoint = "RegSetValueExW")]
+        public static extern WinError RegSetValueEx(IntPtr hKey, string lpValueName, uint reserved, uint dwType, byte[] lpData, int cbData);
 
         [DllImport("advapi32.dll")]
         public static extern WinError RegCloseKey(IntPtr hKey);
