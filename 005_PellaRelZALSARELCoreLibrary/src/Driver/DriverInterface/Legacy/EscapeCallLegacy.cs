@@ -1,4 +1,5 @@
 using Microsoft.Win32;
+using PellaRel.ZALSAREL.CoreLibrary.D3D.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Collage;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Manager;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;

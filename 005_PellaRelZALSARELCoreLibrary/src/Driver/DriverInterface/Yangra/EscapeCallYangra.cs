@@ -1,3 +1,4 @@
+using PellaRel.ZALSAREL.CoreLibrary.D3D.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Collage;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model;
