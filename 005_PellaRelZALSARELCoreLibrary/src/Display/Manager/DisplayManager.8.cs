@@ -208,7 +208,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                         }
                         // Returns Successful only if the OS accepts the whole supplied
                         // configuration; a rejected call leaves error as Failed.
-                        if (NativeMethods.SetDisplayConfig((uint)pathCount, pathInfos, (uint)modeInfos.Length, modeInfos, sdcFlags) == NativeMethods.NTStatus.Success)
+                        if (NativeMethods.SetDisplayConfig((uint)pathCount, pathInfos, (uint)modeInfos.Length, modeInfos, sdcFlags) == NativeMethods.WinError.Success)
                         {
                             error = DispModeError.Successful;
                         }
@@ -321,7 +321,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                     const SdcFlags sdcFlags = SdcFlags.UseSuppliedDisplayConfig | SdcFlags.Apply | SdcFlags.NoOptimization | SdcFlags.SaveToDatabase | SdcFlags.VirtualModeAware;
                     // All paths are passed, including those that were not changed, because
                     // UseSuppliedDisplayConfig applies the whole supplied topology.
-                    if (NativeMethods.SetDisplayConfig((uint)pathInfos.Count(), pathInfos, (uint)modeInfos.Count(), modeInfos, sdcFlags) != NativeMethods.NTStatus.Success)
+                    if (NativeMethods.SetDisplayConfig((uint)pathInfos.Count(), pathInfos, (uint)modeInfos.Count(), modeInfos, sdcFlags) != NativeMethods.WinError.Success)
                     {
                         LoggingServices.Instance.WriteLine<DisplayInfo>("SetMARForPixelScaling(). couln't apply SDC", LogLevel.Error);
                     }
@@ -419,7 +419,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                     }
                     SdcFlags sdcFlags = SdcFlags.UseSuppliedDisplayConfig | SdcFlags.Apply | SdcFlags.NoOptimization |
                         SdcFlags.SaveToDatabase;
-                    if (NativeMethods.SetDisplayConfig(pathCount, pathInfos, (uint)modeInfos.Count(), modeInfos, sdcFlags) == NativeMethods.NTStatus.Success)
+                    if (NativeMethods.SetDisplayConfig(pathCount, pathInfos, (uint)modeInfos.Count(), modeInfos, sdcFlags) == NativeMethods.WinError.Success)
                     {
                         // Records 100 by 100 as the initial custom ratio only after the OS has
                         // accepted the configuration.

@@ -68,7 +68,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface
             DCModeInfo[] modeInfo = new DCModeInfo[1];
             // The arrays start with one element each and are passed by ref, so GetDisplayConfig
             // can replace them with arrays sized to the active paths.
-            UInt32 status = DisplayManager.Instance.GetDisplayConfig(QDCFlags, ref pathInfo, ref modeInfo);
+            UInt32 status = (UInt32)DisplayManager.Instance.GetDisplayConfig(QDCFlags, ref pathInfo, ref modeInfo);
             if (status == 0)
             {
                 foreach (DCPathInfo dcDetails in pathInfo)
@@ -334,7 +334,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface
             QueryDisplayFlags QDCFlags = QueryDisplayFlags.OnlyActivePaths | QueryDisplayFlags.VirtualModeAware;
             DCPathInfo[] pathInfo = new DCPathInfo[1];
             DCModeInfo[] modeInfo = new DCModeInfo[1];
-            UInt32 status = DisplayManager.Instance.GetDisplayConfig(QDCFlags, ref pathInfo, ref modeInfo);
+            UInt32 status = (UInt32)DisplayManager.Instance.GetDisplayConfig(QDCFlags, ref pathInfo, ref modeInfo);
             if (status == 0)
             {
                 foreach (DCPathInfo dcDetails in pathInfo)
