@@ -6,6 +6,7 @@ using PellaRel.ZALSAREL.CoreLibrary.Power.Model;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.PowerDataLegacy;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods;
+using PowerConservation = PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.PowerDataLegacy.COM_ESC_POWER_CONSERVATION_ARGS;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy

@@ -5,7 +5,6 @@ using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
-using PellaRel.ZALSAREL.CoreLibrary.Utility;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Power.Model;
 using PWRCONS_USER_POWER_PLAN = PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.PowerDataLegacy.PWRCONS_USER_POWER_PLAN;

@@ -9,6 +9,7 @@ using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 using PellaRel.ZALSAREL.CoreLibrary.Power.Model;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods;
+using PowerConservation = PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.PowerDataLegacy.COM_ESC_POWER_CONSERVATION_ARGS;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
 {
