@@ -112,7 +112,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface
                 {
                     if (adapter.bIntelAdapter == true)
                     {
-                        if (adapter.PciLocation.Type == AdapterType.IntellIGPU)
+                        if (adapter.PciLocation.Type == AdapterType.Integrated)
                         {
                             // Key 0 of the registry description map is assumed to belong to the
                             // integrated GPU. If it is absent, the indexer throws, and the catch

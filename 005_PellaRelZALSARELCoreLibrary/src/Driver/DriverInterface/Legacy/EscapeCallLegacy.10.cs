@@ -96,7 +96,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
         }
 
 
-        private Power_Features ConvertPowerFeaturesStructure(PowerFeatures features)
+        internal static Power_Features ConvertPowerFeaturesStructure(PowerFeatures features)
         {
             Power_Features powerObject = new Power_Features
             {

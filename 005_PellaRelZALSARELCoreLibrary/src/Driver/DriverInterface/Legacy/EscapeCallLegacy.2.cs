@@ -276,7 +276,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
                 QueryDisplayFlags queryFlags;
                 queryFlags = QueryDisplayFlags.OnlyActivePaths;
 
-                if (DisplayManager.Instance.GetDisplayConfig(queryFlags, ref dcPaths, ref dcModes) == NTStatus.Success)
+                if (DisplayManager.Instance.GetDisplayConfig(queryFlags, ref dcPaths, ref dcModes) == WinError.Success)
                 {
                     int pathCount = dcPaths.Length;
                     int modeCount = dcModes.Length;

@@ -11,6 +11,7 @@ using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 using PellaRel.ZALSAREL.CoreLibrary.Power.Model;
 using GFXNTSTATUS = PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods.NTStatus;
+using PowerFeaturesBits = PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.PowerDataLegacy.PowerFeatureTypes;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
 {
@@ -218,7 +219,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
         /// Copies the driver's flat DPS parameters into the model. The ten fixed refresh-rate
         /// fields become one list.
         /// </summary>
-        private PWRDPSPARAMS GetDPSParams(PWRCONS_DPS_PARAM param)
+        internal static PWRDPSPARAMS GetDPSParams(PWRCONS_DPS_PARAM param)
         {
             PWRDPSPARAMS dpsParam = new PWRDPSPARAMS();
             dpsParam.BaseLowRefreshRate = param.BaseLowRefreshRate;

@@ -390,8 +390,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                         // The visible width is capped at the active width. For example, a
                         // 1920-wide source on a 1366-wide active area gives 1366, and a 1280-wide
                         // source gives 1280.
-                        modeTable.ModeInfo[i].SrcMode.VisibleScreenX = (uint)(display.CurrentMode.PinnedModeInfo.sourceMode.width <= modeTable.ModeInfo[i].TgtMode.HActive ? display.CurrentMode.PinnedModeInfo.sourceMode.width : modeTable.ModeInfo[i].TgtMode.HActive);
-                        modeTable.ModeInfo[i].SrcMode.VisibleScreenY = (uint)(display.CurrentMode.PinnedModeInfo.sourceMode.height <= modeTable.ModeInfo[i].TgtMode.VActive ? display.CurrentMode.PinnedModeInfo.sourceMode.height : modeTable.ModeInfo[i].TgtMode.VActive);
+                        modeTable.ModeInfo[i].SrcMode.VisibleScreenX = (uint)(display.CurrentMode.PinnedModeInfo.sourceMode.width <= modeTable.ModeInfo[i].TgtMode.HActive ? display.CurrentMode.PinnedModeInfo.sourceMode.width : (int)modeTable.ModeInfo[i].TgtMode.HActive);
+                        modeTable.ModeInfo[i].SrcMode.VisibleScreenY = (uint)(display.CurrentMode.PinnedModeInfo.sourceMode.height <= modeTable.ModeInfo[i].TgtMode.VActive ? display.CurrentMode.PinnedModeInfo.sourceMode.height : (int)modeTable.ModeInfo[i].TgtMode.VActive);
                         i++;
                     }
                 }

@@ -563,8 +563,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                 CustomScalingY = (byte)scaling.customScalingY
             };
 
-            // Apply and Set enable the scaling. Every other operation sends Enable = 0.
-            customScalingArgs.Enable = (scalingOps == ScalingOps.Apply) || (scalingOps == ScalingOps.Set) ? (byte)1 : (byte)0;
+            // Apply and Enable enable the scaling. Every other operation sends Enable = 0.
+            customScalingArgs.Enable = (scalingOps == ScalingOps.Apply) || (scalingOps == ScalingOps.Enable) ? (byte)1 : (byte)0;
 
             GFX_ESCAPE_HEADER escapeHeader = GetDisplayHeader(DD_ESCAPE_FUNC.DD_ESC_SET_CUSTOM_SCALING);
 
