@@ -1,4 +1,5 @@
 using System.Management;
+using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Video
 {

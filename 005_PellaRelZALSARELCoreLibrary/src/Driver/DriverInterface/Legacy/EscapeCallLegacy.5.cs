@@ -220,7 +220,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             GFX_ESCAPE_HEADER header = GetDisplayHeader(CUI_COM_FUNCTIONS.SB_ESC_GET_CUSTOM_MODES);
 
             if ((DriverInterface<CUI_ESC_GET_CUSTOM_MODES_ARGS>.InvokeDriverEscape(AdapterID, header, ref arg, false) == NativeMethods.NTStatus.Success) &&
-                (arg.ulNumberOfCustomModes > 0) && (arg.eReturnValue == CUI_ESC_CUSTOMMODE_RETURNVALUES.CUI_ESC_CUSTOMMODE_RETURNED_SUCCESS))
+                (arg.ulNumberOfCustomModes > 0) && (arg.eReturnValue == CUI_ESC_CUSTOMMODE_ERRORCODES.CUI_ESC_CUSTOMMODE_NO_ERROR))
             {
                 // The caller's array is replaced only when the driver reports at least one mode,
                 // so on failure or zero modes the caller keeps its original array (ten default
@@ -278,7 +278,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             {
                 // The else branch is also taken when the escape worked but found no modes, so only
                 // a non success return value is logged as an error.
-                if (arg.eReturnValue != CUI_ESC_CUSTOMMODE_RETURNVALUES.CUI_ESC_CUSTOMMODE_RETURNED_SUCCESS)
+                if (arg.eReturnValue != CUI_ESC_CUSTOMMODE_ERRORCODES.CUI_ESC_CUSTOMMODE_NO_ERROR)
                 {
                     LoggingServices.Instance.WriteLine<DriverEscapeBuilder>("GetCustomMode. Error Code = " + arg.eReturnValue.ToString(), LogLevel.Debug);
                 }

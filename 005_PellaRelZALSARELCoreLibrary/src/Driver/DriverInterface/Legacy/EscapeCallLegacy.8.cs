@@ -171,7 +171,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
         private string ParseGOPVersion(CUI_ESC_VERSION_TYPE versionType, BYTE[] GOPVersionArray)
         {
             string gopVersionString = String.Empty;
-            if (versionType == CUI_ESC_VERSION_TYPE.CUI_ESC_VBIOS_VERSION)
+            if (versionType == CUI_ESC_VERSION_TYPE.CUI_ESC_VBIOSVersion)
             {
                 gopVersionString = "V" + Encoding.ASCII.GetString((byte[])GOPVersionArray);
                 var terminatorIndex = gopVersionString.IndexOf('\0');

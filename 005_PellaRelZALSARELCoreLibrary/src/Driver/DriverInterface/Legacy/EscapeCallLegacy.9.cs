@@ -11,6 +11,7 @@ using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 using PellaRel.ZALSAREL.CoreLibrary.Power.Model;
 using GFXNTSTATUS = PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods.NTStatus;
+using PowerFeaturesBits = PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.PowerDataLegacy.PowerFeatureTypes;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
 {

@@ -438,7 +438,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
             // The GET operation fills dispGamma in place. Callers see the driver's values only
             // when Success is returned.
             dispGamma.TargetId = (uint)deviceID;
-            dispGamma.Operation = ColorDataYangra.DD_CUI_ESC_COLOR_OPERATION.DD_CUI_ESC_COLOR_OPERATION_GET;
+            dispGamma.Operation = DD_CUI_ESC_COLOR_OPERATION.DD_CUI_ESC_COLOR_OPERATION_GET;
             // Size is filled from the managed layout so the driver receives the byte length of the
             // structure being passed.
             dispGamma.Size = (uint)Marshal.SizeOf(typeof(ColorDataYangra.DD_CUI_ESC_GET_SET_GAMMA_ARGS));
@@ -465,7 +465,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
         public NTStatus SetDriverGamma(int deviceID, ColorDataYangra.DD_CUI_ESC_GET_SET_GAMMA_ARGS dispGamma, ColorDataYangra.DD_CUI_ESC_COLOR_CONFIG_FLAGS type)
         {
             dispGamma.TargetId = (uint)deviceID;
-            dispGamma.Operation = ColorDataYangra.DD_CUI_ESC_COLOR_OPERATION.DD_CUI_ESC_COLOR_OPERATION_SET;
+            dispGamma.Operation = DD_CUI_ESC_COLOR_OPERATION.DD_CUI_ESC_COLOR_OPERATION_SET;
             dispGamma.Size = (uint)Marshal.SizeOf(typeof(ColorDataYangra.DD_CUI_ESC_GET_SET_GAMMA_ARGS));
 
             // A relative transform sends 256 samples and an absolute transform sends 1024. Any
@@ -526,7 +526,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
             ColorDataYangra.DD_CUI_ESC_SET_CSC_ARGS data = new ColorDataYangra.DD_CUI_ESC_SET_CSC_ARGS();
             data.Size = (uint)Marshal.SizeOf(typeof(ColorDataYangra.DD_CUI_ESC_SET_CSC_ARGS));
             data.TargetId = dispColorData.DisplayID;
-            data.Operation = ColorDataYangra.DD_CUI_ESC_COLOR_OPERATION.DD_CUI_ESC_COLOR_OPERATION_SET;
+            data.Operation = DD_CUI_ESC_COLOR_OPERATION.DD_CUI_ESC_COLOR_OPERATION_SET;
             // The CSC matrix is always enabled here and sent as a non-linear matrix.
             data.PipeMatrix.Enable = 1;
             data.MatrixType = ColorDataYangra.DD_CUI_ESC_COLOR_MATRIX_TYPE.DD_CUI_ESC_COLOR_MATRIX_NON_LINEAR;

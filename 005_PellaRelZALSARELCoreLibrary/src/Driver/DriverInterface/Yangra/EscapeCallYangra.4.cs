@@ -390,8 +390,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                         // The visible width is capped at the active width. For example, a
                         // 1920-wide source on a 1366-wide active area gives 1366, and a 1280-wide
                         // source gives 1280.
-                        modeTable.ModeInfo[i].SrcMode.VisibleScreenX = (uint)(display.CurrentMode.PinnedModeInfo.sourceMode.width <= modeTable.ModeInfo[i].TgtMode.HActive ? display.CurrentMode.PinnedModeInfo.sourceMode.width : modeTable.ModeInfo[i].TgtMode.HActive);
-                        modeTable.ModeInfo[i].SrcMode.VisibleScreenY = (uint)(display.CurrentMode.PinnedModeInfo.sourceMode.height <= modeTable.ModeInfo[i].TgtMode.VActive ? display.CurrentMode.PinnedModeInfo.sourceMode.height : modeTable.ModeInfo[i].TgtMode.VActive);
+                        modeTable.ModeInfo[i].SrcMode.VisibleScreenX = (uint)(display.CurrentMode.PinnedModeInfo.sourceMode.width <= modeTable.ModeInfo[i].TgtMode.HActive ? (uint)display.CurrentMode.PinnedModeInfo.sourceMode.width : modeTable.ModeInfo[i].TgtMode.HActive);
+                        modeTable.ModeInfo[i].SrcMode.VisibleScreenY = (uint)(display.CurrentMode.PinnedModeInfo.sourceMode.height <= modeTable.ModeInfo[i].TgtMode.VActive ? (uint)display.CurrentMode.PinnedModeInfo.sourceMode.height : modeTable.ModeInfo[i].TgtMode.VActive);
                         i++;
                     }
                 }
@@ -484,17 +484,17 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                     LoggingServices.Instance.WriteLine<DriverEscapeBuilder>($"SetDisplaySharpness: Sharpness data is Null", LogLevel.Error);
                     return NTStatus.CommandFailed;
                 }
-                DD_IGCC_ESC_GET_SET_SHARPNESS_ARGS escapeData = new DD_IGCC_ESC_GET_SET_SHARPNESS_ARGS()
+                DD_ZALSAREL_ESC_GET_SET_SHARPNESS_ARGS escapeData = new DD_ZALSAREL_ESC_GET_SET_SHARPNESS_ARGS()
                 {
-                    EscVersion = DD_IGCC_ESC_SHARPNESS_INTERFACE_VERSION.ESC_SHARPNESS_INTERFACE_VERSION_1,
-                    Opcode = DD_IGCC_ESC_SHARPNESS_OPCODE.DD_IGCC_ESC_SET_SHARPNESS,
+                    EscVersion = DD_ZALSAREL_ESC_SHARPNESS_INTERFACE_VERSION.ESC_SHARPNESS_INTERFACE_VERSION_1,
+                    Opcode = DD_ZALSAREL_ESC_SHARPNESS_OPCODE.DD_ZALSAREL_ESC_SET_SHARPNESS,
                     TargetId = payload.DisplayId,
                     Enable = (byte)(payload.Enable ? 1 : 0),
                     SharpnessIntensity = (Byte)payload.SharpnessIntensity
                 };
 
                 GFX_ESCAPE_HEADER escapeHeader = GetDisplayHeader(DD_ESCAPE_FUNC.DD_ESC_GET_SET_SHARPNESS_FACTOR);
-                status = DriverInterface<DD_IGCC_ESC_GET_SET_SHARPNESS_ARGS>.InvokeDriverEscape(AdapterID, escapeHeader, ref escapeData, false);
+                status = DriverInterface<DD_ZALSAREL_ESC_GET_SET_SHARPNESS_ARGS>.InvokeDriverEscape(AdapterID, escapeHeader, ref escapeData, false);
 
                 // The payload status is written only when the escape returns. On an exception the
                 // payload is untouched and NotSupported is returned.

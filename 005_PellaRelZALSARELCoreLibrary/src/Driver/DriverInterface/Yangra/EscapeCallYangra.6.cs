@@ -7,8 +7,6 @@ using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 using DCRotation = PellaRel.ZALSAREL.CoreLibrary.Display.Model.DCRotation;
-using PscEnableType = PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model.PixelScalingDataYangra.PscEnableType;
-using ScalingType = PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model.PixelScalingDataYangra.ScalingType;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
 {
@@ -298,12 +296,12 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                     // Set
                     args.AVIInfoFrame = aviInfoFrame;
                     args.AVIInfoFrame.Command = DD_CUI_ESC_HDMI_COMMAND.DD_CUI_ESC_HDMI_COMMAND_SET;
-                    args.Operation = ColorDataYangra.DD_CUI_ESC_COLOR_OPERATION.DD_CUI_ESC_COLOR_OPERATION_SET;
+                    args.Operation = DD_CUI_ESC_COLOR_OPERATION.DD_CUI_ESC_COLOR_OPERATION_SET;
                 }
                 else
                 {
                     // Get
-                    args.Operation = ColorDataYangra.DD_CUI_ESC_COLOR_OPERATION.DD_CUI_ESC_COLOR_OPERATION_GET;
+                    args.Operation = DD_CUI_ESC_COLOR_OPERATION.DD_CUI_ESC_COLOR_OPERATION_GET;
                     args.AVIInfoFrame.Command = DD_CUI_ESC_HDMI_COMMAND.DD_CUI_ESC_HDMI_COMMAND_GET;
                 }
 

@@ -283,10 +283,10 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
             NTStatus status = NTStatus.NotSupported;
             try
             {
-                GetPowerHeaderEvent(PC_ESCAPE_OPERATION.PC_ESCAPE_ZALSAREL_REGISTER_EVENT);
+                GetPowerHeaderEvent(PC_ESCAPE_OPERATION.PC_ESCAPE_IGCC_REGISTER_EVENT);
                 GFX_ESCAPE_HEADER_VER_2 header = new GFX_ESCAPE_HEADER_VER_2();
                 PC_ESCAPE_INFO pc_info = new PC_ESCAPE_INFO();
-                pc_info.EscapeOperation = PC_ESCAPE_OPERATION.PC_ESCAPE_ZALSAREL_REGISTER_EVENT;
+                pc_info.EscapeOperation = PC_ESCAPE_OPERATION.PC_ESCAPE_IGCC_REGISTER_EVENT;
                 int sizeInData = Marshal.SizeOf(typeof(PC_ESCAPE_ZALSAREL_DATA));
                 Byte[] bufferIn = new Byte[sizeInData];
                 Byte[] bufferPtrIn = DriverInterface<PC_ESCAPE_ZALSAREL_DATA>.GetByteArray(reqData);

@@ -10,6 +10,7 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model.GfxEscapeDataColor;
+using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Gen11CFPS;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
 {
