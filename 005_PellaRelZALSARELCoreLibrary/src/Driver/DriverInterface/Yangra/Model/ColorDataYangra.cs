@@ -37,14 +37,14 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model
         }
 
         /// <summary>
-        /// NumSamples of the 4096 LUT entries are used.
+        /// NumSamples of the LUT entries are used: 256 for a relative LUT, 1024 for an absolute one.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
         public struct DD_CUI_ESC_COLOR_1DLUT_CONFIG
         {
             public DD_CUI_ESC_COLOR_CONFIG_FLAGS Flags;
             public uint NumSamples;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4096)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1024)]
             public DD_CUI_ESC_RGB_DDU8_24[] LUTData;
         }
 
