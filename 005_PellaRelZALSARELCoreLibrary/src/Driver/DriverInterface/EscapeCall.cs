@@ -16,7 +16,6 @@ using PellaRel.ZALSAREL.CoreLibrary.SystemInformation.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 
 using Newtonsoft.Json;
-using static PellaRel.ZALSAREL.CoreLibrary.Driver.Native.VcpDisplayFeatures;
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface
 {
     public class EscapeCall
@@ -69,7 +68,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface
             DCModeInfo[] modeInfo = new DCModeInfo[1];
             // The arrays start with one element each and are passed by ref, so GetDisplayConfig
             // can replace them with arrays sized to the active paths.
-            UInt32 status = DisplayManager.Instance.GetDisplayConfig(QDCFlags, ref pathInfo, ref modeInfo);
+            UInt32 status = (UInt32)DisplayManager.Instance.GetDisplayConfig(QDCFlags, ref pathInfo, ref modeInfo);
             if (status == 0)
             {
                 foreach (DCPathInfo dcDetails in pathInfo)
@@ -113,7 +112,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface
                 {
                     if (adapter.bIntelAdapter == true)
                     {
-                        if (adapter.PciLocation.Type == AdapterType.IntellIGPU)
+                        if (adapter.PciLocation.Type == AdapterType.Integrated)
                         {
                             // Key 0 of the registry description map is assumed to belong to the
                             // integrated GPU. If it is absent, the indexer throws, and the catch
@@ -335,7 +334,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface
             QueryDisplayFlags QDCFlags = QueryDisplayFlags.OnlyActivePaths | QueryDisplayFlags.VirtualModeAware;
             DCPathInfo[] pathInfo = new DCPathInfo[1];
             DCModeInfo[] modeInfo = new DCModeInfo[1];
-            UInt32 status = DisplayManager.Instance.GetDisplayConfig(QDCFlags, ref pathInfo, ref modeInfo);
+            UInt32 status = (UInt32)DisplayManager.Instance.GetDisplayConfig(QDCFlags, ref pathInfo, ref modeInfo);
             if (status == 0)
             {
                 foreach (DCPathInfo dcDetails in pathInfo)

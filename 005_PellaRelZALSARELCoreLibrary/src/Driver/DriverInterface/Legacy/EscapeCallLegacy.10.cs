@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Validation;
 using PellaRel.ZALSAREL.CoreLibrary.Power.Model;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.PowerDataLegacy;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods;
+using PowerConservation = PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.PowerDataLegacy.COM_ESC_POWER_CONSERVATION_ARGS;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
@@ -96,7 +96,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
         }
 
 
-        private Power_Features ConvertPowerFeaturesStructure(PowerFeatures features)
+        internal static Power_Features ConvertPowerFeaturesStructure(PowerFeatures features)
         {
             Power_Features powerObject = new Power_Features
             {

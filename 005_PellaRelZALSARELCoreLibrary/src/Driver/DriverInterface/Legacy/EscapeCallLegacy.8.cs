@@ -3,16 +3,13 @@ using System.Linq;
 using System.Text;
 using PellaRel.ZALSAREL.CoreLibrary.Display;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Manager;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Model.ColorControlsModel;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.ACPI;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.DisplayDataLegacy;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.HDMIDataLegacy;
+using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.DisplayDataLegacy;
+using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model.HDMIDataLegacy;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using Newtonsoft.Json;
 
-using PellaRel.ZALSAREL.CoreLibrary.Driver.Native.Enumerations;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using BOOLEAN = System.Boolean;
 using ULONG = System.UInt32;
@@ -20,10 +17,8 @@ using INT = System.Int32;
 using z_s64 = System.Int64;
 using DWORD = System.UInt32;
 using USHORT = System.Int16;
-using PellaRel.ZALSAREL.CoreLibrary.Logging.Extensions;
 using System.Drawing;
 using BYTE = System.Byte;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.Native.Constants;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 using System.Linq.Expressions;
 using LUID = PellaRel.ZALSAREL.CoreLibrary.Model.Backend.LUID;
@@ -176,7 +171,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
         private string ParseGOPVersion(CUI_ESC_VERSION_TYPE versionType, BYTE[] GOPVersionArray)
         {
             string gopVersionString = String.Empty;
-            if (versionType == CUI_ESC_VERSION_TYPE.CUI_ESC_VBIOS_VERSION)
+            if (versionType == CUI_ESC_VERSION_TYPE.CUI_ESC_VBIOSVersion)
             {
                 gopVersionString = "V" + Encoding.ASCII.GetString((byte[])GOPVersionArray);
                 var terminatorIndex = gopVersionString.IndexOf('\0');

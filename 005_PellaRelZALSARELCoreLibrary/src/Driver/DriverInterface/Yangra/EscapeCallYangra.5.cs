@@ -1,14 +1,10 @@
-using PellaRel.ZALSAREL.CoreLibrary.Agent.Common.Utility;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Common.Utility;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model.DisplayDataYangra;
+using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model.DisplayDataYangra;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
-using PellaRel.ZALSAREL.CoreLibrary.Model.Common;
-using PellaRel.ZALSAREL.CoreLibrary.Model.Common.AppRegistry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -567,8 +563,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                 CustomScalingY = (byte)scaling.customScalingY
             };
 
-            // Apply and Set enable the scaling. Every other operation sends Enable = 0.
-            customScalingArgs.Enable = (scalingOps == ScalingOps.Apply) || (scalingOps == ScalingOps.Set) ? (byte)1 : (byte)0;
+            // Apply and Enable enable the scaling. Every other operation sends Enable = 0.
+            customScalingArgs.Enable = (scalingOps == ScalingOps.Apply) || (scalingOps == ScalingOps.Enable) ? (byte)1 : (byte)0;
 
             GFX_ESCAPE_HEADER escapeHeader = GetDisplayHeader(DD_ESCAPE_FUNC.DD_ESC_SET_CUSTOM_SCALING);
 

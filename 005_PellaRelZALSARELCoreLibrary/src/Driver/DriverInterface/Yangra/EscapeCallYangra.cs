@@ -1,6 +1,6 @@
+using PellaRel.ZALSAREL.CoreLibrary.D3D.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Collage;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
@@ -11,6 +11,7 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model.GfxEscapeDataColor;
+using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Gen11CFPS;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
 {
