@@ -68,7 +68,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.D3D
                 return null;
             }
 
-            var profileTable = JsonConvert.DeserializeObject<Model.ProfileTable>(strProfileTable);
+            var profileTable = JsonConvert.DeserializeObject<ProgramProfileTable>(strProfileTable);
 
             var d3dDriverPayload = new D3DDriverPayload();
             bool boolStatus = false;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Runtime.ConstrainedExecution;
-using System.ServiceModel.Configuration;
 using System.Threading.Tasks;
 using LiteDB;
 using Newtonsoft.Json;

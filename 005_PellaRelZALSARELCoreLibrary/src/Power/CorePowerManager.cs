@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using PellaRel.ZALSAREL.CoreLibrary.Driver;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
-using PellaRel.ZALSAREL.CoreLibrary.Extensions;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;

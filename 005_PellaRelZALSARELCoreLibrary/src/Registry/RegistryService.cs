@@ -4,6 +4,8 @@ using System.Runtime.InteropServices;
 using System.Text;
 using Microsoft.Win32;
 using PellaRel.ZALSAREL.CoreLibrary.Constants;
+using PellaRel.ZALSAREL.CoreLibrary.D3D.Model;
+using PellaRel.ZALSAREL.CoreLibrary.Driver;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
@@ -19,6 +21,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
         private const uint KEY_READ = 0x20019;
         private const uint KEY_WRITE = 0x20006;
         private const uint KEY_WOW64_32KEY = 0x0200;
+        private const uint SPDRP_LOCATION_INFORMATION = 0x0000000D;
 
         /// <summary>
         /// Reads a value of the graphics driver key: a DWORD for T int (-1 when it cannot be
@@ -189,6 +192,69 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
         public static bool WriteHKCU(string subKey, string valueName, object value, RegistryValueKind kind, bool writeable = false, bool registry32 = false)
         {
             return WriteValue(NativeMethods.HKEY_CURRENT_USER, subKey, valueName, value, kind, registry32);
+        }
+
+        /// <summary>
+        /// Deletes a value under HKLM\CUI_ROOT_REGKEY\subKey; false when the key or value is
+        /// missing or cannot be deleted.
+        /// </summary>
+        public static bool DeleteHKLM(string subKey, string valueName, bool writeable = false, bool registry32 = false)
+        {
+            uint access = KEY_READ | KEY_WRITE | (registry32 ? KEY_WOW64_32KEY : 0);
+            if (NativeMethods.RegOpenKeyEx(NativeMethods.HKEY_LOCAL_MACHINE, DataConstants.CUI_ROOT_REGKEY + subKey, 0, access, out IntPtr hKey) != NativeMethods.WinError.Success)
+            {
+                return false;
+            }
+            bool result = NativeMethods.RegDeleteValue(hKey, valueName) == NativeMethods.WinError.Success;
+            NativeMethods.RegCloseKey(hKey);
+            return result;
+        }
+
+        /// <summary>
+        /// Writes a binary 3D setting into the driver key of each present display device whose PCI
+        /// location is one of the setting's; false when it was written to none.
+        /// </summary>
+        public static bool SetD3DSettingDriverRegPath(D3DSettingsRegistry settingRegistryInfo)
+        {
+            bool written = false;
+            Guid classGUIDDisplay = NativeConstants.classGUIDDisplay;
+            IntPtr hDevInfo = NativeMethods.SetupDiGetClassDevs(ref classGUIDDisplay, 0, IntPtr.Zero, NativeConstants.DIGCF_PRESENT);
+            if (hDevInfo.ToInt64() == -1)
+            {
+                return false;
+            }
+            try
+            {
+                SP_DEVINFO_DATA devInfoData = new SP_DEVINFO_DATA();
+                devInfoData.cbSize = Marshal.SizeOf(devInfoData);
+                for (uint dwIndex = 0; NativeMethods.SetupDiEnumDeviceInfo(hDevInfo, dwIndex, ref devInfoData); dwIndex++)
+                {
+                    byte[] location = new byte[256];
+                    NativeMethods.SetupDiGetDeviceRegistryProperty(hDevInfo, ref devInfoData, SPDRP_LOCATION_INFORMATION, out _, location, (uint)location.Length, out _);
+                    PCILocation pciLocation = GfxDeviceAdapter.ParsePCILocationFromString(Encoding.Unicode.GetString(location).Trim('\0'));
+                    if (!settingRegistryInfo.PCIInfo.Exists(pci => pci.Bus == pciLocation.Bus && pci.Device == pciLocation.Device && pci.Function == pciLocation.Function))
+                    {
+                        continue;
+                    }
+                    IntPtr hKey = NativeMethods.SetupDiOpenDevRegKey(hDevInfo, ref devInfoData, NativeConstants.DICS_FLAG_GLOBAL, 0, NativeConstants.DIREG_DRV, KEY_READ | KEY_WRITE);
+                    if (hKey.ToInt64() == -1)
+                    {
+                        LoggingServices.Instance.WriteLine<RegistryCalls>("SetD3DSettingDriverRegPath: Unable to open RegKey.", LogLevel.Error);
+                        continue;
+                    }
+                    written |= NativeMethods.RegSetValueEx(hKey, settingRegistryInfo.Name, 0, (uint)RegistryValueKind.Binary, settingRegistryInfo.Value, settingRegistryInfo.Value.Length) == NativeMethods.WinError.Success;
+                    NativeMethods.RegCloseKey(hKey);
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggingServices.Instance.WriteLine<RegistryCalls>("SetD3DSettingDriverRegPath. Exception:" + ex.Message + ex.InnerException, LogLevel.Error);
+            }
+            finally
+            {
+                NativeMethods.SetupDiDestroyDeviceInfoList(hDevInfo);
+            }
+            return written;
         }
 
         private static object ReadValue(IntPtr root, string subKey, string valueName, bool writeable, bool registry32)

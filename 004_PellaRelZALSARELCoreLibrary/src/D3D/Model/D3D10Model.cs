@@ -18,6 +18,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.D3D.Model
         MSAA_x16 = 4,
 
         /// <summary>
+        /// Multisampling as a type, its level held apart (AntiAliasingSamplingLevel); stored as 1.
+        /// </summary>
+        MSAA = 1,
+
+        /// <summary>
         /// Although marked as flags, these are ordinal choices, and OR-ing them gives meaningless
         /// values.
         /// </summary>

@@ -190,6 +190,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.Native
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, EntryPoint = "RegSetValueExW")]
         public static extern WinError RegSetValueEx(IntPtr hKey, string lpValueName, uint reserved, uint dwType, byte[] lpData, int cbData);
 
+        [DllImport("advapi32.dll", CharSet = CharSet.Unicode, EntryPoint = "RegDeleteValueW")]
+        public static extern WinError RegDeleteValue(IntPtr hKey, string lpValueName);
+
         [DllImport("advapi32.dll")]
         public static extern WinError RegCloseKey(IntPtr hKey);
         #endregion

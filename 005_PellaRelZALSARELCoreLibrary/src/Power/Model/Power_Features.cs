@@ -2,7 +2,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.Model
 {
     /// <summary>
     /// Power features of one plan and source as the driver reports them: one flag per feature,
-    /// the EPSM flag, the DPST aggressiveness level and level count, and the DPS parameters.
+    /// the EPSM and adaptive brightness flags, the DPST aggressiveness level and level count, and the DPS parameters.
     /// </summary>
     public class Power_Features
     {
@@ -23,6 +23,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.Model
         public bool DCC { get; set; }
         public bool SLPM { get; set; }
         public bool EPSM { get; set; }
+        public bool AdaptiveBrightness { get; set; }
         public int DPSTLevel { get; set; }
         public int NumDPSTLevels { get; set; }
         public PWRDPSPARAMS DPSPARAMS { get; set; }
