@@ -6,6 +6,8 @@ using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 using PellaRel.ZALSAREL.CoreLibrary.Power.Model;
+using PellaRel.ZALSAREL.CoreLibrary.Power;
+using PellaRel.ZALSAREL.CoreLibrary.D3D.Model;
 
 namespace PellaRel.ZALSAREL.CoreLibrary
 {
