@@ -7,6 +7,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Model
     public enum DispModeError
     {
         Successful = 0,
+        ErrorNone = Successful,
         Restart = 1,
         Failed = -1,
         BadMode = -2,

@@ -14,5 +14,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Model
         Extended = 0x04,
         CollageVertically = 0x08,
         CollageHorizontally = 0x10,
+        /// <summary>
+        /// An inactive display.
+        /// </summary>
+        Disabled = 0x20,
     }
 }

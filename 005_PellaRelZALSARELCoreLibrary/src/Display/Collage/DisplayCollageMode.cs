@@ -7,7 +7,6 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Manager;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Platform;
 using PellaRel.ZALSAREL.CoreLibrary.Driver;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
@@ -348,7 +347,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Collage
                         {
                             // On systems with more than one adapter, an adapter older than Gen13
                             // is refused when more than one adapter is Intel.
-                            if ((adapterInfo.Count > 1) && (adapter.GenCoreFamily < (int)DispGenCore.Gen13)) // Condition for PDR
+                            if ((adapterInfo.Count > 1) && ((int)adapter.GenCoreFamily < (int)DispGenCore.Gen13)) // Condition for PDR
                             {
                                 if (Intelcount > 1) //Check for count policy
                                 {
@@ -767,7 +766,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Collage
                 }
                 // If no adapter matches, Find returns null, the next line throws, and the catch
                 // reports Success = false.
-                DisplayAdapter DisplayAdapter = DisplayManager.Instance.DisplayAdaptersList.Find(x => x.Active && x.GenCore >= DispGenCore.Gen13 && x.collageMode.Enabled);
+                DisplayAdapter DisplayAdapter = DisplayManager.Instance.DisplayAdaptersList.Find(x => x.Active && (int)x.GenCore >= (int)DispGenCore.Gen13 && x.collageMode.Enabled);
                 int displayID = (int)DisplayAdapter.displayUID;
                 if (displayID == 0)
                 {

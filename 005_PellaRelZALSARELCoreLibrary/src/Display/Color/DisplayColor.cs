@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using PellaRel.ZALSAREL.CoreLibrary.DataAccessService;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Manager;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Manager.Monitor;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;

@@ -1,4 +1,3 @@
-using PellaRel.ZALSAREL.CoreLibrary.Component;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Manager;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
@@ -104,7 +103,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
                         }
                         generalInformation.FullEDID = GetEdidRawData();
                         generalInformation.SerialNo = GetSerialNo(oEDID_VERSION1_STRUCTURE_BLOCK1);
-                        generalInformation.DisplayType = ReadBit((20), 7) ? DisplayType.RGB : DisplayType.NonRGB;
+                        generalInformation.DisplayType = ReadBit((20), 7) ? DisplayType.Digital : DisplayType.Analog;
                         generalInformation.DDC2Protocol = true;
                         // The byte stores gamma * 100 - 100, so 120 gives (120 + 100) / 100 = 2.2.
                         generalInformation.Gamma = (ReadByte((23)) + 100) / 100.0;
@@ -156,7 +155,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
             }
             catch (Exception ex)
             {
-                LoggingServices.Instance.WriteLine($"GetDisplayInformation. Exception:{ex.Message + ex.InnerException}", LogLevel.Error);
+                LoggingServices.Instance.WriteLine<DisplayInfo>($"GetDisplayInformation. Exception:{ex.Message + ex.InnerException}", LogLevel.Error);
             }
             // Any failure is logged and the partly filled information is still returned as JSON.
             return Newtonsoft.Json.JsonConvert.SerializeObject(generalInformation);
@@ -177,7 +176,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
             }
             catch (Exception ex)
             {
-                LoggingServices.Instance.WriteLine($"GetEDID. Exception:{ex.Message + ex.InnerException}", LogLevel.Error);
+                LoggingServices.Instance.WriteLine<DisplayInfo>($"GetEDID. Exception:{ex.Message + ex.InnerException}", LogLevel.Error);
             }
             return ntStatus;
         }
@@ -287,7 +286,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
         private static void AddSupportedMode(SupportedMode mode)
         {
             bool flag = (mode.Height != 0 && mode.Width != 0 && mode.RefreshRate != 0);
-            if (!SupportedModes.Exists(x => x.Height == mode.Height && x.Width == mode.Width && x.RefreshRate == mode.RefreshRate && x.bInterlaced == mode.bInterlaced) && flag && mode.bInterlaced != SCAN_LINE_ORDER.UNSPECIFIED)
+            if (!SupportedModes.Exists(x => x.Height == mode.Height && x.Width == mode.Width && x.RefreshRate == mode.RefreshRate && x.bInterlaced == mode.bInterlaced) && flag && mode.bInterlaced != SCAN_LINE_ORDER.CUI_SCANORDER_UNKNOWN)
             {
                 SupportedModes.Add(mode);
             }
@@ -445,7 +444,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
             }
             catch (Exception e)
             {
-                LoggingServices.Instance.WriteLine($"GetBaseModes. Exception:{e.Message + e.InnerException}", LogLevel.Error);
+                LoggingServices.Instance.WriteLine<DisplayInfo>($"GetBaseModes. Exception:{e.Message + e.InnerException}", LogLevel.Error);
             }
         }
 
@@ -513,7 +512,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
             }
             catch (Exception e)
             {
-                LoggingServices.Instance.WriteLine($"GetCEAExtendedModes. Exception:{e.Message + e.InnerException}", LogLevel.Error);
+                LoggingServices.Instance.WriteLine<DisplayInfo>($"GetCEAExtendedModes. Exception:{e.Message + e.InnerException}", LogLevel.Error);
             }
         }
 
@@ -564,7 +563,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
             }
             catch (Exception e)
             {
-                LoggingServices.Instance.WriteLine($"GetModeFromDTDMode. Exception:{e.Message + e.InnerException}", LogLevel.Error);
+                LoggingServices.Instance.WriteLine<DisplayInfo>($"GetModeFromDTDMode. Exception:{e.Message + e.InnerException}", LogLevel.Error);
             }
             return timingInfo;
 
@@ -601,7 +600,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
             }
             catch (Exception e)
             {
-                LoggingServices.Instance.WriteLine($"GetModeFromShortVideoDescriptor. Exception:{e.Message + e.InnerException}", LogLevel.Error);
+                LoggingServices.Instance.WriteLine<DisplayInfo>($"GetModeFromShortVideoDescriptor. Exception:{e.Message + e.InnerException}", LogLevel.Error);
             }
             return timingInfo;
         }
@@ -697,7 +696,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
             }
             catch (Exception e)
             {
-                LoggingServices.Instance.WriteLine($"GetCEAExtendedModes4K2K. Exception:{e.Message + e.InnerException}", LogLevel.Error);
+                LoggingServices.Instance.WriteLine<DisplayInfo>($"GetCEAExtendedModes4K2K. Exception:{e.Message + e.InnerException}", LogLevel.Error);
             }
         }
 
@@ -719,7 +718,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
             }
             catch (Exception e)
             {
-                LoggingServices.Instance.WriteLine($"Get_4Kx2KModes. Exception:{e.Message + e.InnerException}", LogLevel.Error);
+                LoggingServices.Instance.WriteLine<DisplayInfo>($"Get_4Kx2KModes. Exception:{e.Message + e.InnerException}", LogLevel.Error);
             }
             return stEdidVideoMode;
         }
@@ -838,7 +837,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
             }
             catch (Exception e)
             {
-                LoggingServices.Instance.WriteLine($"GetPRMaskModes. Exception:{e.Message + e.InnerException}", LogLevel.Error);
+                LoggingServices.Instance.WriteLine<DisplayInfo>($"GetPRMaskModes. Exception:{e.Message + e.InnerException}", LogLevel.Error);
             }
             return modes;
         }
@@ -903,7 +902,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
             }
             catch (Exception e)
             {
-                LoggingServices.Instance.WriteLine($"GetEdidRawData. Exception:{e.Message + e.InnerException}", LogLevel.Error);
+                LoggingServices.Instance.WriteLine<DisplayInfo>($"GetEdidRawData. Exception:{e.Message + e.InnerException}", LogLevel.Error);
             }
             return EDIDRawData.ToString();
         }

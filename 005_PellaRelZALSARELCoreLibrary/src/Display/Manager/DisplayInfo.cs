@@ -1,9 +1,7 @@
-using PellaRel.ZALSAREL.CoreLibrary.Display.Interfaces;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
-using PellaRel.ZALSAREL.CoreLibrary.Utility;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager

@@ -1,13 +1,6 @@
-using PellaRel.ZALSAREL.CoreLibrary.Driver.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
-using PellaRel.ZALSAREL.CoreLibrary.Driver.Resources.Text;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Dependency;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Utilities;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
-using PellaRel.ZALSAREL.CoreLibrary.PellaRel.GCC.Entities;
-using PellaRel.ZALSAREL.CoreLibrary.PellaRel.GCC.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Repository.LiteDb;
 using PellaRel.ZALSAREL.CoreLibrary.SystemInformation;
 using PellaRel.ZALSAREL.CoreLibrary.SystemInformation.Model;
 using System;

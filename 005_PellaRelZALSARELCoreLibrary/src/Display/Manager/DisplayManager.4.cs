@@ -76,7 +76,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
             // result Unsuccessful. An empty list returns Success.
             foreach (DisplayAdapter displayAdapter in _displayAdapters)
             {
-                if (NativeMethods.NTStatus.Success != ActivateDisplay(displayAdapter.displayUID, topologyType))
+                if (DispModeError.Successful != ActivateDisplay(displayAdapter.displayUID, topologyType))
                 {
                     status = NativeMethods.NTStatus.Unsuccessful;
                 }

@@ -1,5 +1,4 @@
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Sdk;
 using PellaRel.ZALSAREL.CoreLibrary.Driver;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
@@ -15,9 +14,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
     using System.Globalization;
     using System.Linq;
     using System.Runtime.CompilerServices;
-    using System.Windows.Forms;
 
-    using Sdk;
     #endregion
 
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using PellaRel.ZALSAREL.CoreLibrary.Conditions;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Collage;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Color;
 using PellaRel.ZALSAREL.CoreLibrary.Display.EDID;
@@ -15,7 +14,6 @@ using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 using PellaRel.ZALSAREL.CoreLibrary.SystemInformation;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using Newtonsoft.Json;
-using PellaRel.ZALSAREL.CoreLibrary.Data;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
 {

@@ -131,8 +131,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                 QueryDisplayFlags flags = QueryDisplayFlags.OnlyActivePaths | QueryDisplayFlags.VirtualModeAware;
                 DCPathInfo[] pathInfos = new DCPathInfo[1];
                 DCModeInfo[] modeInfos = new DCModeInfo[1];
-                PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods.NTStatus retVal = GetDisplayConfig(flags, ref pathInfos, ref modeInfos);
-                if (retVal == NativeMethods.NTStatus.Success)
+                PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods.WinError retVal = GetDisplayConfig(flags, ref pathInfos, ref modeInfos);
+                if (retVal == NativeMethods.WinError.Success)
                 {
                     SdcFlags sdcFlags = SdcFlags.UseSuppliedDisplayConfig | SdcFlags.Apply | SdcFlags.SaveToDatabase | SdcFlags.VirtualModeAware;
                     uint pathCount = (uint)pathInfos.Length;
@@ -274,8 +274,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                 DCPathInfo[] pathInfos = new DCPathInfo[1];
                 DCModeInfo[] modeInfos = new DCModeInfo[1];
                 QueryDisplayFlags flags = QueryDisplayFlags.OnlyActivePaths | QueryDisplayFlags.VirtualModeAware;
-                NativeMethods.NTStatus retVal = GetDisplayConfig(flags, ref pathInfos, ref modeInfos);
-                if (retVal == NativeMethods.NTStatus.Success)
+                NativeMethods.WinError retVal = GetDisplayConfig(flags, ref pathInfos, ref modeInfos);
+                if (retVal == NativeMethods.WinError.Success)
                 {
                     foreach (DisplayAdapter item in DisplayAdaptersList)
                     {
@@ -398,8 +398,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                 QueryDisplayFlags flags = QueryDisplayFlags.OnlyActivePaths;
                 DCPathInfo[] pathInfos = new DCPathInfo[1];
                 DCModeInfo[] modeInfos = new DCModeInfo[1];
-                PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods.NTStatus retVal = GetDisplayConfig(flags, ref pathInfos, ref modeInfos);
-                if (retVal == NativeMethods.NTStatus.Success)
+                PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods.WinError retVal = GetDisplayConfig(flags, ref pathInfos, ref modeInfos);
+                if (retVal == NativeMethods.WinError.Success)
                 {
                     int foundPathIdx = GetPathIndex(displayID, pathInfos);
                     uint pathCount = (uint)pathInfos.Count();
@@ -423,7 +423,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                     {
                         // Records 100 by 100 as the initial custom ratio only after the OS has
                         // accepted the configuration.
-                        if (Instance.SetCustomScaling(displayID.ToString(CultureInfo.InvariantCulture), 100, 100) == DispModeError.Successful)
+                        if (Instance.SetCustomScaling(displayID.ToString(CultureInfo.InvariantCulture), 100, 100) == NativeMethods.NTStatus.Success)
                         {
                             error = DispModeError.Successful;
                         }

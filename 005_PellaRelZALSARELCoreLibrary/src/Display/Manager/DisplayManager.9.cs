@@ -4,7 +4,6 @@ using PellaRel.ZALSAREL.CoreLibrary.Driver;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
-using PellaRel.ZALSAREL.CoreLibrary.Utility;
 using System;
 using System.Management;
 using static PellaRel.ZALSAREL.CoreLibrary.Driver.Native.NativeMethods;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Monitor;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 
@@ -482,7 +481,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                         if (customScaling == DCScaling.Identity)
                         {
                             int refreshRate = CalculateRefreshRate(modeInfo[targeModetIndex].targetMode.targetVideoSignalInfo, pathInfo[targetIndex].targetInfo.outputTechnology);
-                            var timingInfo = GetTimingData((int)pathInfo[targetIndex].targetInfo.id, width, height, refreshRate);
+                            var timingInfo = GetTimingData((int)pathInfo[targetIndex].targetInfo.id, width, height, refreshRate, false);
                             if (timingInfo != null)
                             {
                                 modeInfo[targeModetIndex].targetMode.targetVideoSignalInfo = timingInfo.Value;
