@@ -1,4 +1,5 @@
 using System;
+using IXROREL.CommonLibrary.Model.Bridge;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.TitanSDK.Model
 {

@@ -1,0 +1,25 @@
+using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Escapes travel to the driver as the marshalled bytes of their structs and come back the
+    /// same way.
+    /// </summary>
+    public class DriverInterfaceTests
+    {
+        [Fact]
+        public void StructTurnsIntoItsBytesAndBack()
+        {
+            GFX_ESCAPE_HEADER header = new GFX_ESCAPE_HEADER { usEscapeVersion = 2, usFileVersion = 1, ulMajorEscapeCode = 0x12345678, uiMinorEscapeCode = 7 };
+
+            byte[] bytes = DriverInterface<GFX_ESCAPE_HEADER>.GetByteArray(header);
+
+            Assert.Equal(new byte[] { 0, 0, 0, 0, 2, 0, 1, 0, 0x78, 0x56, 0x34, 0x12, 7, 0, 0, 0 }, bytes);
+            Assert.Equal(header, DriverInterface<GFX_ESCAPE_HEADER>.GetStructure(bytes));
+            // Too few bytes read as the all-zero struct.
+            Assert.Equal(default, DriverInterface<GFX_ESCAPE_HEADER>.GetStructure(new byte[3]));
+        }
+    }
+}
