@@ -1,16 +1,37 @@
 /*
- * The driver side of D3DKMTEscape for the simulated adapter. The private data starts with the
- * escape header (reserved, escape version, file version, major code, minor code); the queries the
- * code needs on its main path are answered as this adapter, every other escape succeeds and
- * leaves the caller's buffer as it was sent.
+ * The driver side of D3DKMTEscape for the simulated adapter, a driver of the legacy escape
+ * interface (escape version 2, file version 1). The private data starts with the escape header
+ * (reserved, escape version, file version, major code, minor code); display escapes have major
+ * code 1 and minor codes from the legacy table when the header carries the driver's versions.
+ * The queries the code needs on its main path are answered as this adapter: its escape version
+ * (under either generation's code), system information (memory, OS, GOP, chipset family, CPU)
+ * and the panel's EDID. Every other escape succeeds and leaves the caller's buffer as sent.
  */
 #include "host.h"
 #include <stdio.h>
 #include <string.h>
 
 typedef struct { uint32_t reserved; uint16_t escapeVersion, fileVersion; uint32_t major, minor; } EscapeHeader;
+typedef struct { uint16_t escapeVersion, fileVersion; } Version;
+#pragma pack(push, 1)
+typedef struct
+{
+    uint32_t minVidMem, maxVidMem, inUseVidMem, systemMemTotal; /* MB */
+    uint32_t wddmVersion;
+    uint8_t vmsSupport;
+    uint32_t versionType; /* 1: GOP */
+    uint8_t buildNum[64]; /* UTF-16 */
+    uint32_t platformType, chipsetFamily, cpuId;
+    WCHAR adapterType[256];
+    uint32_t skuFeatureList;
+} SystemInfo;
+#pragma pack(pop)
+_Static_assert(sizeof(SystemInfo) == 617, "CUI_ESC_GET_SYSTEM_INFO_ARGS");
 
 #define COM_ESC_GET_EDID 200
+#define COM_ESC_GET_SYSTEM_INFO 201
+#define COM_ESC_GET_VERSION 207
+#define DD_ESC_GET_VERSION 9
 
 void escape_answer(uint8_t *data, uint32_t size)
 {
@@ -19,7 +40,28 @@ void escape_answer(uint8_t *data, uint32_t size)
     EscapeHeader *h = (EscapeHeader *)data;
     uint8_t *args = data + sizeof *h;
     uint32_t n = size - sizeof *h;
-    if (h->major == 1 && h->minor == COM_ESC_GET_EDID && n >= 136)
+    int legacy = h->escapeVersion == 2 && h->fileVersion == 1;
+    if (h->major != 1)
+        return;
+    if ((legacy ? h->minor == COM_ESC_GET_VERSION : h->minor == DD_ESC_GET_VERSION) && n >= sizeof(Version))
+        *(Version *)args = (Version){ 2, 1 };
+    else if (legacy && h->minor == COM_ESC_GET_SYSTEM_INFO && n >= sizeof(SystemInfo))
+    {
+        SystemInfo *s = (SystemInfo *)args;
+        memset(s, 0, sizeof *s);
+        s->minVidMem = 64;
+        s->maxVidMem = (uint32_t)(SIM_DEDICATED >> 20);
+        s->inUseVidMem = (uint32_t)((SIM_DEDICATED + SIM_MEMORY / 2) >> 20);
+        s->systemMemTotal = (uint32_t)(SIM_MEMORY >> 20);
+        s->wddmVersion = 2600; /* WDDM 2.6, as a 26.20 driver */
+        s->versionType = 1;
+        wh_put_w((WCHAR *)s->buildNum, 32, "9.0.1079");
+        s->platformType = 2;   /* mobile */
+        s->chipsetFamily = 20; /* a Gen9 family */
+        s->cpuId = 3;
+        wh_put_w(s->adapterType, 256, SIM_ADAPTER_NAME);
+    }
+    else if (legacy && h->minor == COM_ESC_GET_EDID && n >= 8 + sizeof sim_edid)
     {
         /* int displayUid, uint block, byte edid[128]: the panel has one block */
         int32_t uid;
