@@ -114,6 +114,7 @@ int display_apply(const DisplayState *st);
 #define POWER_KEY "HKEY_LOCAL_MACHINE\\SYSTEM\\CurrentControlSet\\Control\\Power\\User\\PowerSchemes"
 LONG reg_get(const char *key, const char *name, DWORD *type, void *data, DWORD *len);
 LONG reg_set(const char *key, const char *name, DWORD type, const void *data, DWORD len);
+LONG reg_delete_tree(const char *key);                          /* the key, its values and subkeys */
 int reg_key_exists(const char *key);
 LONG reg_create_key(const char *key);
 DWORD reg_get_dword(const char *key, const char *name, DWORD dflt);

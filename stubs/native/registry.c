@@ -242,6 +242,26 @@ LONG reg_set(const char *key, const char *name, DWORD type, const void *data, DW
     return ERROR_SUCCESS;
 }
 
+LONG reg_delete_tree(const char *key)
+{
+    Db db;
+    db_open(&db, 1);
+    LONG rc = ERROR_FILE_NOT_FOUND;
+    size_t n = strlen(key);
+    for (int i = 0; i < db.n; i++)
+    {
+        Entry *e = &db.e[i];
+        if (e->key && strncasecmp(e->key, key, n) == 0 && (e->key[n] == 0 || e->key[n] == '\\'))
+        {
+            free(e->key);
+            e->key = NULL;
+            rc = ERROR_SUCCESS;
+        }
+    }
+    db_close(&db, rc == ERROR_SUCCESS);
+    return rc;
+}
+
 int reg_key_exists(const char *key)
 {
     Db db;

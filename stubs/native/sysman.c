@@ -371,7 +371,7 @@ EXPORT int zesDeviceEnumMemoryModules(void *hDevice, uint32_t *pCount, void **ph
 EXPORT int zesMemoryGetProperties(void *hMemory, MemProperties *p)
 {
     CHECK(hMemory, memory, p);
-    p->type = 4; /* DDR4 */
+    p->type = 3; /* DDR4 */
     p->onSubdevice = 0;
     p->subDeviceId = 0;
     p->location = 0; /* system memory, shared with the CPU */
