@@ -6,6 +6,7 @@
 #define _GNU_SOURCE
 #include "host.h"
 #include <stdio.h>
+#include <pthread.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
@@ -25,21 +26,32 @@ typedef struct { uint64_t DedicatedVideoMemorySize, DedicatedSystemMemorySize, S
 /* adapter handles open in this process */
 static uint32_t handles[256];
 static uint32_t next_handle = 0x40000000;
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+
+/* finds the slot holding h (0: a free one) and puts set in it */
+static int slot(uint32_t h, uint32_t set)
+{
+    int found = 0;
+    pthread_mutex_lock(&lock);
+    for (int i = 0; i < 256 && !found; i++)
+        if (handles[i] == h)
+        {
+            handles[i] = set;
+            found = 1;
+        }
+    pthread_mutex_unlock(&lock);
+    return found;
+}
 
 static uint32_t open_handle(void)
 {
-    for (int i = 0; i < 256; i++)
-        if (!handles[i])
-            return handles[i] = next_handle++;
-    return 0;
+    uint32_t h = __atomic_fetch_add(&next_handle, 1, __ATOMIC_RELAXED);
+    return slot(0, h) ? h : 0;
 }
 
 static int is_open(uint32_t h)
 {
-    for (int i = 0; h && i < 256; i++)
-        if (handles[i] == h)
-            return 1;
-    return 0;
+    return h && slot(h, h);
 }
 
 EXPORT void *CreateDCW(const WCHAR *lpszDriver, const WCHAR *lpszDevice, const WCHAR *lpszOutput, const void *lpInitData)
@@ -99,13 +111,7 @@ EXPORT NTSTATUS D3DKMTOpenAdapterFromHdc(OpenFromHdc *p)
 
 EXPORT NTSTATUS D3DKMTCloseAdapter(const CloseAdapter *p)
 {
-    for (int i = 0; p && p->hAdapter && i < 256; i++)
-        if (handles[i] == p->hAdapter)
-        {
-            handles[i] = 0;
-            return STATUS_SUCCESS;
-        }
-    return STATUS_INVALID_PARAMETER;
+    return p && p->hAdapter && slot(p->hAdapter, 0) ? STATUS_SUCCESS : STATUS_INVALID_PARAMETER;
 }
 
 EXPORT NTSTATUS D3DKMTQueryAdapterInfo(const QueryAdapterInfo *p)

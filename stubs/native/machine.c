@@ -157,22 +157,21 @@ void wh_guid_str(const GUID *g, char out[39])
              g->Data4[0], g->Data4[1], g->Data4[2], g->Data4[3], g->Data4[4], g->Data4[5], g->Data4[6], g->Data4[7]);
 }
 
+static char lib_dir[4096];
+
+/* the folder is found once, when the library is loaded */
+__attribute__((constructor)) static void find_lib_dir(void)
+{
+    Dl_info info;
+    if (dladdr((void *)find_lib_dir, &info) && info.dli_fname && realpath(info.dli_fname, lib_dir))
+        *strrchr(lib_dir, '/') = 0;
+    else
+        strcpy(lib_dir, ".");
+}
+
 const char *wh_lib_dir(void)
 {
-    static char dir[4096];
-    if (!dir[0])
-    {
-        Dl_info info;
-        if (dladdr((void *)wh_lib_dir, &info) && info.dli_fname && realpath(info.dli_fname, dir))
-        {
-            char *slash = strrchr(dir, '/');
-            if (slash)
-                *slash = 0;
-        }
-        else
-            strcpy(dir, ".");
-    }
-    return dir;
+    return lib_dir;
 }
 
 double wh_now(void)
@@ -187,8 +186,8 @@ double wh_now(void)
    build puts them). The monitor's hardware key holds its EDID, as Windows keeps it. */
 int reg_builtin(const char *key, const char *name, DWORD *type, const void **data, DWORD *len)
 {
-    static char buf[4096];
-    static WCHAR wbuf[4096];
+    static __thread char buf[4096];
+    static __thread WCHAR wbuf[4096];
     const char *text = NULL;
     if (strcasecmp(key, DRIVER_KEY "{4d36e968-e325-11ce-bfc1-08002be10318}\\0000") == 0)
     {
