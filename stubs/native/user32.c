@@ -54,7 +54,8 @@ _Static_assert(sizeof(ModeInfo) == 64, "DISPLAYCONFIG_MODE_INFO");
 #define SDC_APPLY 0x80
 #define SDC_ALLOW_CHANGES 0x400
 #define SDC_VIRTUAL_MODE_AWARE 0x8000
-#define OUTPUT_DISPLAYPORT_EMBEDDED 11
+#define OUTPUT_DISPLAYPORT_EMBEDDED 11 /* the panel's connector (its base type) */
+#define OUTPUT_INTERNAL 0x80000000u   /* how Windows reports a built-in panel */
 #define INVALID_IDX 0xFFFFFFFFu
 #define ERROR_BAD_CONFIGURATION 1610
 
@@ -186,7 +187,7 @@ EXPORT LONG QueryDisplayConfig(uint32_t flags, uint32_t *numPathArrayElements, P
     p->target.adapterId = sim_luid;
     p->target.id = SIM_TARGET_ID;
     p->target.modeInfoIdx = virt ? (1u << 16) | 2u : 1u;
-    p->target.outputTechnology = OUTPUT_DISPLAYPORT_EMBEDDED;
+    p->target.outputTechnology = OUTPUT_INTERNAL;
     p->target.rotation = st.rotation;
     p->target.scaling = st.scaling;
     p->target.refreshNum = tgt->u.target.vNum;
@@ -325,7 +326,7 @@ static LONG get_info(InfoHeader *hdr)
     {
         TargetName *t = (TargetName *)hdr;
         t->flags = 1 | 4; /* friendly name from EDID, EDID ids valid */
-        t->outputTechnology = OUTPUT_DISPLAYPORT_EMBEDDED;
+        t->outputTechnology = OUTPUT_INTERNAL;
         t->edidManufactureId = (uint16_t)(sim_edid[8] | sim_edid[9] << 8);
         t->edidProductCodeId = (uint16_t)(sim_edid[10] | sim_edid[11] << 8);
         t->connectorInstance = 1;
