@@ -182,7 +182,7 @@ EXPORT LONG QueryDisplayConfig(uint32_t flags, uint32_t *numPathArrayElements, P
     memset(p, 0, sizeof *p);
     p->source.adapterId = sim_luid;
     p->source.id = 0;
-    p->source.modeInfoIdx = virt ? (0u << 16) | 0u : 0u;
+    p->source.modeInfoIdx = 0; /* source mode 0 (and clone group 0 when virtual-mode aware) */
     p->source.statusFlags = 1; /* in use */
     p->target.adapterId = sim_luid;
     p->target.id = SIM_TARGET_ID;
