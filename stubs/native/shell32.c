@@ -4,10 +4,8 @@
  * UTF-16, as the caller marshals them. The result is one block (the pointer array followed by the
  * strings) that LocalFree releases.
  */
-#include <stdint.h>
+#include "host.h"
 #include <stdlib.h>
-
-typedef uint16_t WCHAR;
 
 static int is_blank(WCHAR c)
 {
@@ -21,7 +19,7 @@ static int is_blank(WCHAR c)
  * a quote give n backslashes (the quote groups), 2n+1 give n backslashes and a literal quote, and
  * backslashes before anything else stay as they are.
  */
-WCHAR **CommandLineToArgvW(const WCHAR *cmd, int *argc)
+EXPORT WCHAR **CommandLineToArgvW(const WCHAR *cmd, int *argc)
 {
     size_t len = 0;
     if (cmd == NULL || argc == NULL)
@@ -108,7 +106,7 @@ WCHAR **CommandLineToArgvW(const WCHAR *cmd, int *argc)
     return argv;
 }
 
-void *LocalFree(void *block)
+EXPORT void *LocalFree(void *block)
 {
     free(block);
     return NULL;
