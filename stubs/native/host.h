@@ -115,6 +115,7 @@ int display_apply(const DisplayState *st);
 LONG reg_get(const char *key, const char *name, DWORD *type, void *data, DWORD *len);
 LONG reg_set(const char *key, const char *name, DWORD type, const void *data, DWORD len);
 LONG reg_delete_tree(const char *key);                          /* the key, its values and subkeys */
+LONG reg_delete_value(const char *key, const char *name);
 int reg_key_exists(const char *key);
 LONG reg_create_key(const char *key);
 DWORD reg_get_dword(const char *key, const char *name, DWORD dflt);

@@ -262,6 +262,20 @@ LONG reg_delete_tree(const char *key)
     return rc;
 }
 
+LONG reg_delete_value(const char *key, const char *name)
+{
+    Db db;
+    db_open(&db, 1);
+    Entry *e = find(&db, key, name);
+    if (e)
+    {
+        free(e->key);
+        e->key = NULL;
+    }
+    db_close(&db, e != NULL);
+    return e ? ERROR_SUCCESS : ERROR_FILE_NOT_FOUND;
+}
+
 int reg_key_exists(const char *key)
 {
     Db db;
@@ -404,6 +418,17 @@ EXPORT LONG RegSetValueExW(HKEY hKey, const WCHAR *lpValueName, DWORD Reserved, 
         return key ? ERROR_ACCESS_DENIED : ERROR_INVALID_HANDLE;
     char *name = lpValueName ? wh_w2u(lpValueName) : strdup("");
     LONG rc = reg_set(key, name, dwType, lpData, lpData ? cbData : 0);
+    free(name);
+    return rc;
+}
+
+EXPORT LONG RegDeleteValueW(HKEY hKey, const WCHAR *lpValueName)
+{
+    const char *key = reg_handle_path(hKey);
+    if (!key)
+        return ERROR_INVALID_HANDLE;
+    char *name = lpValueName ? wh_w2u(lpValueName) : strdup("");
+    LONG rc = reg_delete_value(key, name);
     free(name);
     return rc;
 }
