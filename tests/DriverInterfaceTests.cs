@@ -1,4 +1,6 @@
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
+using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
+using PellaRel.ZALSAREL.CoreLibrary.SystemInformation.Model;
 using Xunit;
 
 namespace Tests
@@ -20,6 +22,21 @@ namespace Tests
             Assert.Equal(header, DriverInterface<GFX_ESCAPE_HEADER>.GetStructure(bytes));
             // Too few bytes read as the all-zero struct.
             Assert.Equal(default, DriverInterface<GFX_ESCAPE_HEADER>.GetStructure(new byte[3]));
+        }
+
+        [Fact]
+        public void EscapeCallFindsTheAdapterAndItsDriverAnswers()
+        {
+            EscapeCall escapeCall = new EscapeCall();
+
+            GraphicsAdapterInfoPayload adapter = Assert.Single(escapeCall.GetGraphicsAdapters());
+            GCPSystemInformation systemInformation = new GCPSystemInformation();
+
+            Assert.True(adapter.bIntelAdapter);
+            Assert.False(string.IsNullOrEmpty(adapter.AdapterName));
+            Assert.Equal(NativeMethods.NTStatus.Success, escapeCall.GetSystemInformation(adapter.AdapterID, ref systemInformation));
+            Assert.NotEqual(CoreFamily.GenUnknown, adapter.GenCoreFamily);
+            Assert.Equal(adapter.GenCoreFamily, escapeCall.GetCoreFamily(systemInformation));
         }
     }
 }
