@@ -8,13 +8,12 @@ using System.Text.RegularExpressions;
 namespace PellaRel.ZALSAREL.CoreLibrary.SystemInformation
 {
     /// <summary>
-    /// Reports the OpenCL version of the first Intel platform the OpenCL loader lists, as
-    /// "major.minor", or "0" when none can be read.
+    /// Reports the OpenCL version of the first platform the OpenCL loader lists, as "major.minor",
+    /// or "0" when none can be read.
     /// </summary>
     public static class OpenCL
     {
         private const uint CL_PLATFORM_VERSION = 0x0901;
-        private const uint CL_PLATFORM_VENDOR = 0x0903;
 
         /// <summary>
         /// Cached result; read again only when refresh is set.
@@ -59,14 +58,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.SystemInformation
                 foreach (IntPtr platform in platforms)
                 {
                     // The version reads "OpenCL <major>.<minor> <platform-specific information>".
-                    if (Info(platformInfo, platform, CL_PLATFORM_VENDOR).Contains("Intel", StringComparison.OrdinalIgnoreCase))
+                    Match version = Regex.Match(Info(platformInfo, platform, CL_PLATFORM_VERSION), @"^OpenCL (\d+\.\d+)");
+                    if (version.Success)
                     {
-                        Match version = Regex.Match(Info(platformInfo, platform, CL_PLATFORM_VERSION), @"^OpenCL (\d+\.\d+)");
-                        if (version.Success)
-                        {
-                            clVersion = version.Groups[1].Value;
-                            break;
-                        }
+                        clVersion = version.Groups[1].Value;
+                        break;
                     }
                 }
             }
