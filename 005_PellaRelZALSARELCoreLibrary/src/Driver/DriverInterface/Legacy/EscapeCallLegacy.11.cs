@@ -44,16 +44,26 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
         /// </summary>
         private COM_ESC_POWER_CONSERVATION_ARGS GetFeatureSettingsPowerCons()
         {
+            COM_ESC_POWER_CONSERVATION_ARGS powerConservation = FeatureSettingsQuery(_currentPowerSrc, _currentPlan);
+            GetPowerConservationData(ref powerConservation);
+            return powerConservation;
+        }
+
+        /// <summary>
+        /// The power conservation escape's request for the feature settings of one plan and power
+        /// source; the Yangra escapes send the same request.
+        /// </summary>
+        internal static COM_ESC_POWER_CONSERVATION_ARGS FeatureSettingsQuery(PWRCONS_PWR_SRC powerSrc, PWRCONS_USER_POWER_PLAN plan)
+        {
             COM_ESC_POWER_CONSERVATION_ARGS powerConservation = new COM_ESC_POWER_CONSERVATION_ARGS
             {
                 OldVersion = 0x00,
                 OpType = PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_GET,
                 Operation = PWRCONS_OPERATION.PWRCONS_OP_FEATURE_SETTINGS,
-                PwrSrcType = (_currentPowerSrc == PWRCONS_PWR_SRC.PWRCONS_PWR_DC) ? PWR_SRC_FLAG.PWR_DC : PWR_SRC_FLAG.PWR_AC,
+                PwrSrcType = (powerSrc == PWRCONS_PWR_SRC.PWRCONS_PWR_DC) ? PWR_SRC_FLAG.PWR_DC : PWR_SRC_FLAG.PWR_AC,
             };
-            powerConservation.OpParameters.FeatureSettingsParam.PwrSrcType = _currentPowerSrc;
-            powerConservation.OpParameters.FeatureSettingsParam.PowerPlan = _currentPlan;
-            GetPowerConservationData(ref powerConservation);
+            powerConservation.OpParameters.FeatureSettingsParam.PwrSrcType = powerSrc;
+            powerConservation.OpParameters.FeatureSettingsParam.PowerPlan = plan;
             return powerConservation;
         }
 

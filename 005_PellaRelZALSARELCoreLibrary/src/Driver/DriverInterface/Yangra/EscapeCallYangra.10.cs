@@ -23,15 +23,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
             Power_Features powerData = new Power_Features();
             try
             {
-                COM_ESC_POWER_CONSERVATION_ARGS powerConservation = new COM_ESC_POWER_CONSERVATION_ARGS
-                {
-                    OldVersion = 0x00,
-                    OpType = PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_GET,
-                    Operation = PWRCONS_OPERATION.PWRCONS_OP_FEATURE_SETTINGS,
-                    PwrSrcType = (powerSrc == PowerCharge.DC) ? PWR_SRC_FLAG.PWR_DC : PWR_SRC_FLAG.PWR_AC,
-                };
-                powerConservation.OpParameters.FeatureSettingsParam.PwrSrcType = (powerSrc == PowerCharge.DC) ? PWRCONS_PWR_SRC.PWRCONS_PWR_DC : PWRCONS_PWR_SRC.PWRCONS_PWR_AC;
-                powerConservation.OpParameters.FeatureSettingsParam.PowerPlan = planType;
+                COM_ESC_POWER_CONSERVATION_ARGS powerConservation = EscapeCallLegacy.FeatureSettingsQuery((powerSrc == PowerCharge.DC) ? PWRCONS_PWR_SRC.PWRCONS_PWR_DC : PWRCONS_PWR_SRC.PWRCONS_PWR_AC, planType);
                 if (GetPowerConservationData(ref powerConservation) == NTStatus.Success)
                 {
                     PWRCONS_OP_FEATURE_SETTINGS_PARAM featureSettings = powerConservation.OpParameters.FeatureSettingsParam;
@@ -67,15 +59,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
         /// </summary>
         private COM_ESC_POWER_CONSERVATION_ARGS GetFeatureSettingsPowerCons()
         {
-            COM_ESC_POWER_CONSERVATION_ARGS powerConservation = new COM_ESC_POWER_CONSERVATION_ARGS
-            {
-                OldVersion = 0x00,
-                OpType = PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_GET,
-                Operation = PWRCONS_OPERATION.PWRCONS_OP_FEATURE_SETTINGS,
-                PwrSrcType = (_currentPowerSrc == PWRCONS_PWR_SRC.PWRCONS_PWR_DC) ? PWR_SRC_FLAG.PWR_DC : PWR_SRC_FLAG.PWR_AC,
-            };
-            powerConservation.OpParameters.FeatureSettingsParam.PwrSrcType = _currentPowerSrc;
-            powerConservation.OpParameters.FeatureSettingsParam.PowerPlan = _currentPlan;
+            COM_ESC_POWER_CONSERVATION_ARGS powerConservation = EscapeCallLegacy.FeatureSettingsQuery(_currentPowerSrc, _currentPlan);
             GetPowerConservationData(ref powerConservation);
             return powerConservation;
         }
@@ -107,15 +91,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
         /// </summary>
         private NTStatus SetLace(bool enable, PWR_SRC_FLAG powerSource)
         {
-            COM_ESC_POWER_CONSERVATION_ARGS powerConservation = new COM_ESC_POWER_CONSERVATION_ARGS
-            {
-                OldVersion = 0x00,
-                OpType = PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_GET,
-                Operation = PWRCONS_OPERATION.PWRCONS_OP_FEATURE_SETTINGS,
-                PwrSrcType = powerSource,
-            };
-            powerConservation.OpParameters.FeatureSettingsParam.PwrSrcType = (powerSource == PWR_SRC_FLAG.PWR_DC) ? PWRCONS_PWR_SRC.PWRCONS_PWR_DC : PWRCONS_PWR_SRC.PWRCONS_PWR_AC;
-            powerConservation.OpParameters.FeatureSettingsParam.PowerPlan = PWRCONS_USER_POWER_PLAN.PWRCONS_PLAN_BETTER_POWER_SAVINGS;
+            COM_ESC_POWER_CONSERVATION_ARGS powerConservation = EscapeCallLegacy.FeatureSettingsQuery((powerSource == PWR_SRC_FLAG.PWR_DC) ? PWRCONS_PWR_SRC.PWRCONS_PWR_DC : PWRCONS_PWR_SRC.PWRCONS_PWR_AC, PWRCONS_USER_POWER_PLAN.PWRCONS_PLAN_BETTER_POWER_SAVINGS);
             NTStatus status = GetPowerConservationData(ref powerConservation);
             if (status != NTStatus.Success)
             {
