@@ -1,8 +1,10 @@
 // Stand-in for the WinRT application data store (Windows.Storage.ApplicationData): the app's local
-// folder is a folder on disk, under the user's local application data and named for the program.
+// folder is a folder on disk, under the user's local application data and named for the program;
+// a folder found by path can be deleted.
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace Windows.Storage
 {
@@ -32,5 +34,25 @@ namespace Windows.Storage
         }
 
         public string Path { get; }
+
+        /// <summary>
+        /// The folder at an absolute path; a folder that does not exist fails the operation.
+        /// </summary>
+        public static Task<StorageFolder> GetFolderFromPathAsync(string path)
+        {
+            if (!Directory.Exists(path))
+            {
+                return Task.FromException<StorageFolder>(new DirectoryNotFoundException(path));
+            }
+            return Task.FromResult(new StorageFolder(System.IO.Path.GetFullPath(path)));
+        }
+
+        /// <summary>
+        /// Deletes the folder with its contents.
+        /// </summary>
+        public Task DeleteAsync()
+        {
+            return Task.Run(() => Directory.Delete(Path, true));
+        }
     }
 }

@@ -159,7 +159,7 @@ public static class OEMExtension
         }
         catch (Exception ex)
         {
-            PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices.Instance.WriteLine<RegistryCalls>("GetHKRHandleForExtensionINF. Exception:" + ex.Message + ex.InnerException, PellaRel.ZALSAREL.CoreLibrary.Logging.LogLevel.Error);
+            PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices.Instance.WriteLine<RegistryCalls>("GetHKRHandleForExtensionINF. Exception:" + ex.Message + ex.InnerException, LogLevel.Error);
         }
 
         // The fallback is used only when a subKey is given. If RegOpenKeyEx fails, the out handle
@@ -204,18 +204,18 @@ public static class OEMExtension
                         try
                         {
                             customVal = Marshal.ReadInt32(pvData);
-                            PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices.Instance.WriteLine<RegistryCalls>("GetOEMCustomizationValue. " + keyType + " Value :" + customVal, PellaRel.ZALSAREL.CoreLibrary.Logging.LogLevel.Info);
+                            PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices.Instance.WriteLine<RegistryCalls>("GetOEMCustomizationValue. " + keyType + " Value :" + customVal, LogLevel.Info);
                         }
                         catch (Exception ex)
                         {
-                            PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices.Instance.WriteLine<RegistryCalls>("GetOEMCustomizationValue. Exception:" + ex.Message + ex.InnerException, PellaRel.ZALSAREL.CoreLibrary.Logging.LogLevel.Error);
+                            PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices.Instance.WriteLine<RegistryCalls>("GetOEMCustomizationValue. Exception:" + ex.Message + ex.InnerException, LogLevel.Error);
                         }
                     }
                 }
             }
             catch (Exception ex)
             {
-                PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices.Instance.WriteLine<RegistryCalls>("GetOEMCustomizationValue. Exception:" + ex.Message + ex.InnerException, PellaRel.ZALSAREL.CoreLibrary.Logging.LogLevel.Error);
+                PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices.Instance.WriteLine<RegistryCalls>("GetOEMCustomizationValue. Exception:" + ex.Message + ex.InnerException, LogLevel.Error);
             }
             finally
             {
@@ -284,7 +284,7 @@ public static class OEMExtension
                 catch (Exception ex)
                 {
                     value = 0;
-                    PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices.Instance.WriteLine<RegistryCalls>("GetOEMDefinedValueForDisplaySettings. Exception:" + ex.Message + ex.InnerException, PellaRel.ZALSAREL.CoreLibrary.Logging.LogLevel.Error);
+                    PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices.Instance.WriteLine<RegistryCalls>("GetOEMDefinedValueForDisplaySettings. Exception:" + ex.Message + ex.InnerException, LogLevel.Error);
                 }
                 dwValueFound = true;
             }

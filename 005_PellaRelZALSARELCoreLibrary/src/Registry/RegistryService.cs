@@ -168,6 +168,25 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
         }
 
         /// <summary>
+        /// True when the driver key of the primary graphics adapter holds the Inst value, that is,
+        /// the extension's settings live under the adapter rather than under a software component.
+        /// </summary>
+        public static bool KeyUnderPrimaryAdapter()
+        {
+            IntPtr hKRHandle = GetHKRHandle();
+            if (hKRHandle == IntPtr.Zero || hKRHandle.ToInt64() == -1)
+            {
+                return false;
+            }
+            int type = 0;
+            int size = 2048;
+            StringBuilder szData = new StringBuilder(1024);
+            bool found = NativeMethods.RegQueryValueEx(hKRHandle, DataConstants.REG_SUBKEY_INST, IntPtr.Zero, ref type, szData, ref size) == NativeMethods.WinError.Success;
+            NativeMethods.RegCloseKey(hKRHandle);
+            return found;
+        }
+
+        /// <summary>
         /// Reads a value under HKLM\CUI_ROOT_REGKEY\subKey: int for a DWORD, byte[] for binary data,
         /// string for a string; null when the key or value is missing.
         /// </summary>

@@ -1,6 +1,6 @@
 using LiteDB;
 using PellaRel.ZALSAREL.CoreLibrary.Constants;
-using PellaRel.ZALSAREL.CoreLibrary.DataManager.Model;
+using PellaRel.ZALSAREL.CoreLibrary.Model.Backend;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using System;
 using System.Threading.Tasks;

@@ -1,5 +1,4 @@
 using PellaRel.ZALSAREL.CoreLibrary.Driver;
-using PellaRel.ZALSAREL.CoreLibrary.Display.Model.Backend;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using Microsoft.Win32;
 using System.Management;
