@@ -50,6 +50,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Model
         public List<SupportedMode> SupportedModes { get; set; }
 
         public HDCPConstants HDCPEnabled { get; set; }
+
+        public string DeviceType { get; set; }
     }
 
     /// <summary>

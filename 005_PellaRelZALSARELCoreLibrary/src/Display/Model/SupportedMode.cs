@@ -13,5 +13,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Model
         public int RefreshRate { get; set; }
 
         public SCAN_LINE_ORDER bInterlaced { get; set; }
+
+        public DCRotation Rotation { get; set; }
     }
 }

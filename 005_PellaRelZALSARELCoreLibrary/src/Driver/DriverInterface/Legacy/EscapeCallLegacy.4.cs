@@ -579,6 +579,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
                 else if (ColorSpace.eColorspace == CUI_ESC_COLORSPACE_SUPPORTED.CUI_ESC_SUPPORTS_COLORSPACE_YCbCr)
                 {
                     features.YCbCrSupport = true;
+                    features.YCbCrEnablePreference = ColorSpace.bEnablePreference == 1;
                 }
             }
             #endregion
