@@ -1,6 +1,7 @@
 /*
  * The graphics control library ControlLib: one device adapter (the simulated one, with its LUID
- * and PCI ids) with one display output, and its video-processing features. Every feature starts at
+ * and PCI ids) with one display output, its video-processing features and the power optimisations
+ * its panel supports (FBC, PSR, DPST, LACE). Every video feature starts at
  * the default its capability reports; a set value is kept in the registry under the adapter's
  * driver key (VideoProcessing\<feature>) and is what later gets answer. Fields are written only
  * within the Size the caller gives, so a caller's shorter struct is never overrun.
@@ -251,5 +252,25 @@ EXPORT uint32_t ctlGetSetVideoProcessingFeature(void *hDeviceAdapter, FeatureGet
     reg_set(key, "Value", REG_BINARY, &p->Value, sizeof p->Value);
     if (f->custom_size)
         reg_set(key, "Custom", REG_BINARY, p->pCustomValue, f->custom_size);
+    return CTL_RESULT_SUCCESS;
+}
+
+/* ---- power optimisation: the panel's features, as bits of SupportedFeatures ---- */
+
+#define POWER_OPTIMIZATION_FBC (1u << 0)
+#define POWER_OPTIMIZATION_PSR (1u << 1)
+#define POWER_OPTIMIZATION_DPST (1u << 2)
+#define POWER_OPTIMIZATION_LACE (1u << 3)
+typedef struct { uint32_t Size; uint8_t Version; uint32_t SupportedFeatures; } PowerOptimizationCaps;
+
+EXPORT uint32_t ctlGetPowerOptimizationCaps(void *hDisplayOutput, PowerOptimizationCaps *caps)
+{
+    if (hDisplayOutput != &output)
+        return CTL_RESULT_ERROR_INVALID_ARGUMENT;
+    if (!caps)
+        return CTL_RESULT_ERROR_INVALID_NULL_POINTER;
+    if (!FITS(caps, SupportedFeatures))
+        return CTL_RESULT_ERROR_INVALID_SIZE;
+    caps->SupportedFeatures = POWER_OPTIMIZATION_FBC | POWER_OPTIMIZATION_PSR | POWER_OPTIMIZATION_DPST | POWER_OPTIMIZATION_LACE;
     return CTL_RESULT_SUCCESS;
 }

@@ -32,6 +32,7 @@ _Static_assert(sizeof(SystemInfo) == 617, "CUI_ESC_GET_SYSTEM_INFO_ARGS");
 #define COM_ESC_GET_SYSTEM_INFO 201
 #define COM_ESC_GET_VERSION 207
 #define DD_ESC_GET_VERSION 9
+int lace_answer(int legacy, uint32_t minor, uint8_t *args, uint32_t n); /* lace.c */
 
 void escape_answer(uint8_t *data, uint32_t size)
 {
@@ -41,7 +42,7 @@ void escape_answer(uint8_t *data, uint32_t size)
     uint8_t *args = data + sizeof *h;
     uint32_t n = size - sizeof *h;
     int legacy = h->escapeVersion == 2 && h->fileVersion == 1;
-    if (h->major != 1)
+    if (h->major != 1 || lace_answer(legacy, h->minor, args, n))
         return;
     if ((legacy ? h->minor == COM_ESC_GET_VERSION : h->minor == DD_ESC_GET_VERSION) && n >= sizeof(Version))
         *(Version *)args = (Version){ 2, 1 };
