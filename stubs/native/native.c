@@ -7,5 +7,5 @@
  * What changes is kept in a registry file (registry.c) in the folder named by WINHOST_DIR (default
  * ~/.local/share/winhost), so every process sees the same machine. One file per DLL: gdi32.c with
  * escape.c, user32.c, setupapi.c, registry.c (advapi32), powrprof.c, kernel32.c, oleaut32.c,
- * controllib.c, sysman.c, vulkan.c.
+ * controllib.c, sysman.c, vulkan.c, wtsapi32.c.
  */

@@ -73,5 +73,19 @@ namespace PellaRel.ZALSAREL.CoreLibrary.SystemInformation
             }
             return bRegValue;
         }
+
+        /// <summary>
+        /// 1 when the default light sensor gives a reading and the driver's DisableALSLace value is
+        /// not 1, else 0. An exception reaches the caller, which answers 2 (unknown).
+        /// </summary>
+        public static async Task<int> GetAlsSensorSupportedAsync()
+        {
+            if (await GetDisableLaceValueAsync())
+            {
+                return 0;
+            }
+            LightSensor lightSensor = LightSensor.GetDefault();
+            return lightSensor != null && lightSensor.GetCurrentReading() != null ? 1 : 0;
+        }
     }
 }

@@ -81,6 +81,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Constants
 
 
         public const string REG_DISABLE_ALSLACE = "DisableALSLace";  //For STE setting
+        public const string REG_SUBKEY_IGN = @"Software\Intel\IGN\";
+        public const string REG_IGNORE_COLOR_TOGGLE = "IgnoreColorToggle";
 
         public const string REG_SUBKEY_HKR_SVC = @"SYSTEM\CurrentControlSet\Services\igfx";
         public const string REG_SUBKEY_HKR_SVC_DCH = @"DCHUVen";

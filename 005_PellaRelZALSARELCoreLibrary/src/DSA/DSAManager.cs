@@ -2,6 +2,7 @@ using DSAExternalServiceProxy;
 using PellaRel.ZALSAREL.CoreLibrary.DSA.Model;
 using Newtonsoft.Json;
 using System;
+using System.Net.Http;
 using System.Threading.Tasks;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 
@@ -46,8 +47,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.DSA
                 {
                     driverInfo.ErrorMsg = (ex.Message + "." + ex.InnerException);
                     // A missing or unreachable assistant is reported as NoDSA rather than logged
-                    // as an error, so a machine without it does not fill the log with errors.
-                    if (await NoIDSACheckAsync(driverInfo.ErrorMsg))
+                    // as an error, so a machine without it does not fill the log with errors. This
+                    // client reports a refused connection as a connection error, not in those words.
+                    if (ex.InnerException is HttpRequestException { HttpRequestError: HttpRequestError.ConnectionError } || await NoIDSACheckAsync(driverInfo.ErrorMsg))
                     {
                         driverInfo.NoDSA = true;
                         LoggingServices.Instance.WriteLine<DSAManager>("GetDriverUpdateDataAsync. No IDSA installed", LogLevel.Info);

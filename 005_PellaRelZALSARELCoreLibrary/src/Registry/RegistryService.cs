@@ -5,10 +5,12 @@ using System.Text;
 using Microsoft.Win32;
 using PellaRel.ZALSAREL.CoreLibrary.Constants;
 using PellaRel.ZALSAREL.CoreLibrary.D3D.Model;
+using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
+using PellaRel.ZALSAREL.CoreLibrary.Util;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Registry
 {
@@ -255,6 +257,71 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
                 NativeMethods.SetupDiDestroyDeviceInfoList(hDevInfo);
             }
             return written;
+        }
+
+        /// <summary>
+        /// Reads a display's colour value of the current user: a QWORD holding the double's bits,
+        /// named after the key, under HKCU\CUI_ROOT_REGKEY\Display\displayId. False (and 0) when
+        /// it is missing.
+        /// </summary>
+        public static bool GetDisplayKey(int displayId, DisplayRegistryKey key, out double value)
+        {
+            value = 0;
+            if (!(ReadValue(NativeMethods.HKEY_CURRENT_USER, DisplayKeyPath(displayId), key.ToString(), false, false) is byte[] data) || data.Length != sizeof(long))
+            {
+                return false;
+            }
+            value = DataTypeConversion.Hex2Double(BitConverter.ToInt64(data, 0));
+            return true;
+        }
+
+        /// <summary>
+        /// Writes a display's colour value into the hive of the user with the given SID
+        /// (HKEY_USERS\sid), where GetDisplayKey reads it when that user is the current one; false
+        /// when the user's hive is not loaded or the write fails.
+        /// </summary>
+        public static bool SetDisplayKey(int displayId, DisplayRegistryKey key, double value, string sid)
+        {
+            if (NativeMethods.RegOpenKeyEx(NativeMethods.HKEY_USERS, sid, 0, KEY_READ | KEY_WRITE, out IntPtr hUser) != NativeMethods.WinError.Success)
+            {
+                return false;
+            }
+            try
+            {
+                byte[] data = BitConverter.GetBytes(DataTypeConversion.Double2Hex(value));
+                return WriteValue(hUser, DisplayKeyPath(displayId), key.ToString(), data, RegistryValueKind.QWord, false);
+            }
+            finally
+            {
+                NativeMethods.RegCloseKey(hUser);
+            }
+        }
+
+        /// <summary>
+        /// True when the current user's IgnoreColorToggle DWORD under REG_SUBKEY_IGN is 1.
+        /// </summary>
+        public static bool GetColorToggleFlag()
+        {
+            bool flag = false;
+            if (NativeMethods.RegOpenKeyEx(NativeMethods.HKEY_CURRENT_USER, DataConstants.REG_SUBKEY_IGN, 0, KEY_READ, out IntPtr hKey) != NativeMethods.WinError.Success)
+            {
+                return flag;
+            }
+            IntPtr data = Marshal.AllocHGlobal(sizeof(int));
+            int type = 0;
+            int size = sizeof(int);
+            if (NativeMethods.RegQueryValueEx(hKey, DataConstants.REG_IGNORE_COLOR_TOGGLE, IntPtr.Zero, ref type, data, ref size) == NativeMethods.WinError.Success)
+            {
+                flag = type == (int)RegistryValueKind.DWord && Marshal.ReadInt32(data) == 1;
+            }
+            Marshal.FreeHGlobal(data);
+            NativeMethods.RegCloseKey(hKey);
+            return flag;
+        }
+
+        private static string DisplayKeyPath(int displayId)
+        {
+            return "Display\\" + displayId;
         }
 
         private static object ReadValue(IntPtr root, string subKey, string valueName, bool writeable, bool registry32)

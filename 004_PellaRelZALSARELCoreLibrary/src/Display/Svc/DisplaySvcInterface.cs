@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Principal;
 using System.Threading.Tasks;
-using PellaRel.ZALSAREL.CoreLibrary.D3D.DXDB;
 using PellaRel.ZALSAREL.CoreLibrary.Registry;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Svc.Model;

@@ -46,6 +46,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.Native
         /// </summary>
         public static readonly IntPtr HKEY_LOCAL_MACHINE = new IntPtr(unchecked((int)0x80000002));
         public static readonly IntPtr HKEY_CURRENT_USER = new IntPtr(unchecked((int)0x80000001));
+        public static readonly IntPtr HKEY_USERS = new IntPtr(unchecked((int)0x80000003));
 
         /// <summary>
         /// Power settings subgroup of the graphics driver and its power plan setting, whose index
@@ -248,6 +249,23 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.Native
 
         [DllImport("kernel32.dll")]
         public static extern uint GetLastError();
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool CloseHandle(IntPtr hObject);
+        #endregion
+
+        #region wtsapi32: sessions and their users
+        [DllImport("wtsapi32.dll", CharSet = CharSet.Unicode, EntryPoint = "WTSEnumerateSessionsW", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool WTSEnumerateSessions(IntPtr hServer, uint reserved, uint version, out IntPtr ppSessionInfo, out int pCount);
+
+        [DllImport("wtsapi32.dll")]
+        public static extern void WTSFreeMemory(IntPtr pMemory);
+
+        [DllImport("wtsapi32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool WTSQueryUserToken(uint sessionId, out IntPtr phToken);
         #endregion
     }
 }

@@ -545,7 +545,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.L0Sysman
                     // bits".
                     sysmanMemoryPayload.BusWidth = Convert.ToString(properties.busWidth + " bits", CultureInfo.InvariantCulture);
                     sysmanMemoryPayload.MemoryType = Convert.ToString(properties.type, CultureInfo.InvariantCulture);
-                    sysmanMemoryPayload.NumChannels = Convert.ToString(properties.busWidth, CultureInfo.InvariantCulture);
+                    sysmanMemoryPayload.NumChannels = Convert.ToString(properties.numChannels, CultureInfo.InvariantCulture);
                     sysmanZetSysmanMemoryPayload[Convert.ToString(i, CultureInfo.InvariantCulture)] = sysmanMemoryPayload;
                 }
             }

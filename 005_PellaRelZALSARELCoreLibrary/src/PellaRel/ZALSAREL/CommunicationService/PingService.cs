@@ -1,5 +1,3 @@
-using System.Corp.IGCC.Backlight;
-
 namespace PellaRel.ZALSAREL.CommunicationService
 {
     /// <summary>
