@@ -175,12 +175,12 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
         /// </summary>
         public static object ReadHKLM(string subKey, string valueName, bool writeable = false, bool registry32 = false)
         {
-            return ReadValue(NativeMethods.HKEY_LOCAL_MACHINE, subKey, valueName, writeable, registry32);
+            return ReadValue(NativeMethods.HKEY_LOCAL_MACHINE, DataConstants.CUI_ROOT_REGKEY + subKey, valueName, writeable, registry32);
         }
 
         public static object ReadHKCU(string subKey, string valueName, bool writeable = false, bool registry32 = false)
         {
-            return ReadValue(NativeMethods.HKEY_CURRENT_USER, subKey, valueName, writeable, registry32);
+            return ReadValue(NativeMethods.HKEY_CURRENT_USER, DataConstants.CUI_ROOT_REGKEY + subKey, valueName, writeable, registry32);
         }
 
         /// <summary>
@@ -267,7 +267,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
         public static bool GetDisplayKey(int displayId, DisplayRegistryKey key, out double value)
         {
             value = 0;
-            if (!(ReadValue(NativeMethods.HKEY_CURRENT_USER, DisplayKeyPath(displayId), key.ToString(), false, false) is byte[] data) || data.Length != sizeof(long))
+            if (!(ReadHKCU(DisplayKeyPath(displayId), key.ToString()) is byte[] data) || data.Length != sizeof(long))
             {
                 return false;
             }
@@ -302,21 +302,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
         /// </summary>
         public static bool GetColorToggleFlag()
         {
-            bool flag = false;
-            if (NativeMethods.RegOpenKeyEx(NativeMethods.HKEY_CURRENT_USER, DataConstants.REG_SUBKEY_IGN, 0, KEY_READ, out IntPtr hKey) != NativeMethods.WinError.Success)
-            {
-                return flag;
-            }
-            IntPtr data = Marshal.AllocHGlobal(sizeof(int));
-            int type = 0;
-            int size = sizeof(int);
-            if (NativeMethods.RegQueryValueEx(hKey, DataConstants.REG_IGNORE_COLOR_TOGGLE, IntPtr.Zero, ref type, data, ref size) == NativeMethods.WinError.Success)
-            {
-                flag = type == (int)RegistryValueKind.DWord && Marshal.ReadInt32(data) == 1;
-            }
-            Marshal.FreeHGlobal(data);
-            NativeMethods.RegCloseKey(hKey);
-            return flag;
+            return ReadValue(NativeMethods.HKEY_CURRENT_USER, DataConstants.REG_SUBKEY_IGN, DataConstants.REG_IGNORE_COLOR_TOGGLE, false, false) is int flag && flag == 1;
         }
 
         private static string DisplayKeyPath(int displayId)
@@ -324,11 +310,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
             return "Display\\" + displayId;
         }
 
-        private static object ReadValue(IntPtr root, string subKey, string valueName, bool writeable, bool registry32)
+        private static object ReadValue(IntPtr root, string keyPath, string valueName, bool writeable, bool registry32)
         {
             object value = null;
             uint access = (writeable ? KEY_READ | KEY_WRITE : KEY_READ) | (registry32 ? KEY_WOW64_32KEY : 0);
-            if (NativeMethods.RegOpenKeyEx(root, DataConstants.CUI_ROOT_REGKEY + subKey, 0, access, out IntPtr hKey) != NativeMethods.WinError.Success)
+            if (NativeMethods.RegOpenKeyEx(root, keyPath, 0, access, out IntPtr hKey) != NativeMethods.WinError.Success)
             {
                 return null;
             }
@@ -362,7 +348,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
             }
             catch (Exception ex)
             {
-                LoggingServices.Instance.WriteLine<RegistryCalls>("ReadValue. " + subKey + "\\" + valueName + " Exception:" + ex.Message + ex.InnerException, LogLevel.Error);
+                LoggingServices.Instance.WriteLine<RegistryCalls>("ReadValue. " + keyPath + "\\" + valueName + " Exception:" + ex.Message + ex.InnerException, LogLevel.Error);
             }
             finally
             {
