@@ -35,6 +35,7 @@ _Static_assert(sizeof(SystemInfo) == 617, "CUI_ESC_GET_SYSTEM_INFO_ARGS");
 int lace_answer(int legacy, uint32_t minor, uint8_t *args, uint32_t n); /* lace.c */
 
 int display_features_answer(uint32_t minor, uint8_t *args, uint32_t n); /* display_features.c */
+int escape_yangra_answer(uint32_t major, uint32_t minor, uint8_t *args, uint32_t n); /* escape_yangra.c */
 
 void escape_answer(uint8_t *data, uint32_t size)
 {
@@ -44,6 +45,8 @@ void escape_answer(uint8_t *data, uint32_t size)
     uint8_t *args = data + sizeof *h;
     uint32_t n = size - sizeof *h;
     int legacy = h->escapeVersion == 2 && h->fileVersion == 1;
+    if (escape_yangra_answer(h->major, h->minor, args, n))
+        return;
     if (h->major != 1 || (legacy && display_features_answer(h->minor, args, n)) || lace_answer(legacy, h->minor, args, n))
         return;
     if ((legacy ? h->minor == COM_ESC_GET_VERSION : h->minor == DD_ESC_GET_VERSION) && n >= sizeof(Version))

@@ -12,6 +12,7 @@
 #include <strings.h>
 
 void escape_answer(uint8_t *data, uint32_t size);
+int escape_yangra_refuses(const uint8_t *data, uint32_t size); /* escape_yangra.c */
 
 typedef struct { const WCHAR *pDeviceName; uint32_t hAdapter; LUID AdapterLuid; } OpenFromDeviceName;
 typedef struct { void *hDc; uint32_t hAdapter; LUID AdapterLuid; uint32_t VidPnSourceId; } OpenFromHdc;
@@ -134,6 +135,8 @@ EXPORT NTSTATUS D3DKMTEscape(const Escape *p)
 {
     if (!p || !is_open(p->hAdapter) || p->Type != 0 /* driver private */ || !p->pPrivateDriverData || !p->PrivateDriverDataSize)
         return STATUS_INVALID_PARAMETER;
+    if (escape_yangra_refuses(p->pPrivateDriverData, p->PrivateDriverDataSize))
+        return STATUS_NOT_SUPPORTED;
     escape_answer(p->pPrivateDriverData, p->PrivateDriverDataSize);
     return STATUS_SUCCESS;
 }
