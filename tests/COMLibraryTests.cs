@@ -1,10 +1,18 @@
 using System;
+using Newtonsoft.Json;
 using System.Linq;
 using PellaRel.ZALSAREL.COMLibrary;
+using PellaRel.ZALSAREL.COMLibrary.D3D;
 using PellaRel.ZALSAREL.COMLibrary.Display;
+using PellaRel.ZALSAREL.COMLibrary.Power;
+using PellaRel.ZALSAREL.COMLibrary.System;
+using PellaRel.ZALSAREL.CoreLibrary.D3D.Model;
+using PellaRel.ZALSAREL.CoreLibrary.D3D.SDK.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Display.SDK.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
+using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
+using PellaRel.ZALSAREL.CoreLibrary.SystemInformation.SDK.Model;
 using Xunit;
 
 namespace Tests
@@ -125,15 +133,107 @@ namespace Tests
         }
 
         [Fact]
+        public void SystemHandlerDescribesTheSimulatedMachine()
+        {
+            IIGCCSystemHandler system = new IGCCSystemHandler();
+
+            OutputDataDriverVersion version = DriverInterface<OutputDataDriverVersion>.GetStructure(system.GetSystemData(SystemGuids.GUID_GET_DRIVER_VERSION, Array.Empty<byte>(), out int versionError));
+            OutputDataCoreFamily family = DriverInterface<OutputDataCoreFamily>.GetStructure(system.GetSystemData(SystemGuids.GUID_GET_CORE_FAMILY, Array.Empty<byte>(), out int familyError));
+            GFXAdapters adapters = DriverInterface<GFXAdapters>.GetStructure(system.GetSystemData(SystemGuids.GUID_GET_GFX_ADAPTERS, Array.Empty<byte>(), out int adaptersError));
+
+            Assert.Equal((0, 0, 0), (versionError, familyError, adaptersError));
+            Assert.StartsWith("26.20.100.7158", version.Version);
+            Assert.Equal("Gen9", family.Family);
+            Assert.Equal(1, adapters.AdapterCount);
+            Assert.Equal("Simulated Graphics Adapter", adapters.Adapters[0].AdapterName);
+            Assert.True(adapters.Adapters[0].IntelAdapter);
+        }
+
+        [Fact]
+        public void PowerHandlerReadsTheDriversDPTFTemperature()
+        {
+            IIGCCPowerHandler power = new IGCCPowerHandler();
+
+            KPE_DATA temperature = DriverInterface<KPE_DATA>.GetStructure(power.GetPowerData("0d97108e-d009-4461-9220-854f1981d5df", Array.Empty<byte>(), out int errorCode));
+            power.SetPowerData("59c9c0af-9954-4494-bdc6-b58c9d3f23f1", Array.Empty<byte>(), out int setError);
+
+            Assert.Equal(0, errorCode);
+            Assert.Equal(KPE_DATA_TYPE.KPE_DATA_TEMPERATURE, temperature.Type);
+            Assert.Equal(45ul, temperature.PBuffer);
+            // Setting is refused as for a caller that is not an administrator.
+            Assert.Equal(50, setError);
+        }
+
+        [Fact]
+        public void D3DGlobalSettingsAreTheAdapters()
+        {
+            InputDataD3DGlobalSettings input = new InputDataD3DGlobalSettings { luid = new EscapeCall().GetAdapterID() };
+
+            byte[] bytes = new IGCCD3DHandler().GetD3DData(D3DGuids.GUID_GET_GLOBAL_GAME_SETTINGS, DriverInterface<InputDataD3DGlobalSettings>.GetByteArray(input), out int errorCode);
+            GlobalSettingsPayload settings = JsonConvert.DeserializeObject<GlobalSettingsPayload>(global::System.Text.Encoding.UTF8.GetString(bytes));
+
+            Assert.Equal(0, errorCode);
+            Assert.NotEqual(0u, input.luid.LowPart);
+            Assert.NotNull(settings.PixelScaling);
+            Assert.NotNull(settings.CFPS_Payload);
+            Assert.NotNull(settings.AsyncCompute);
+        }
+
+        [Fact]
+        public void GameSettingsAreReadBackWhenTheStoreSavedThem()
+        {
+            IIGCCD3DHandler d3d = new IGCCD3DHandler();
+            D3DApplicationSettings settings = new D3DApplicationSettings { ApplicationName = "COMLibraryTests", VerticalSync = D3D_VERTICAL_SYNC.CUSTOM_VSYNC_ALWAYS_ON };
+            InputDataSaveD3DGameSettings save = new InputDataSaveD3DGameSettings { GameName = "COMLibraryTests", d3DApplicationSettings = settings };
+
+            SDKSetD3DReturn saved = DriverInterface<SDKSetD3DReturn>.GetStructure(d3d.SetD3DData(D3DGuids.GUID_SAVE_GAME_DATA, DriverInterface<InputDataSaveD3DGameSettings>.GetByteArray(save), out int saveError));
+            byte[] read = d3d.GetD3DData(D3DGuids.GUID_GET_GAME_SETTINGS, DriverInterface<InputDataGetD3DGameSettings>.GetByteArray(new InputDataGetD3DGameSettings { GameName = "COMLibraryTests" }), out int readError);
+            SDKSetD3DReturn noName = DriverInterface<SDKSetD3DReturn>.GetStructure(d3d.SetD3DData(D3DGuids.GUID_SAVE_GAME_DATA, new byte[0], out _));
+
+            Assert.Equal((0, 0), (saveError, readError));
+            // The local store opens only when it was made by this open (README, COM library).
+            if (saved.Status == 0)
+            {
+                Assert.Equal(DriverInterface<D3DApplicationSettings>.GetByteArray(settings), read);
+            }
+            else
+            {
+                Assert.Equal(-1, saved.Status);
+                Assert.True(read == null || read.Length <= 1);
+            }
+            Assert.Equal((-1, "Incorrect Input"), (noName.Status, noName.Error));
+        }
+
+        [Fact]
+        public void D3DSharpnessIsNotSupportedByTheLegacyDriver()
+        {
+            SDKD3DSetDisplaySharpness input = new SDKD3DSetDisplaySharpness { Enable = 1, Intensity = 70 };
+
+            byte[] bytes = new IGCCD3DHandler().SetD3DData(D3DGuids.GUID_SET_D3D_DISPLAYSHARPNESS, DriverInterface<SDKD3DSetDisplaySharpness>.GetByteArray(input), out int errorCode);
+
+            Assert.Equal(0, errorCode);
+            Assert.Equal(NativeMethods.NTStatus.NotSupported, (NativeMethods.NTStatus)DriverInterface<SDKSetD3DReturn>.GetStructure(bytes).Status);
+        }
+
+        [Fact]
         public void UnknownGuidGivesMinusOne()
         {
-            IIGCCDisplayHandler handler = new IGCCDisplayHandler();
+            IIGCCDisplayHandler display = new IGCCDisplayHandler();
+            IIGCCSystemHandler system = new IGCCSystemHandler();
+            IIGCCPowerHandler power = new IGCCPowerHandler();
+            IIGCCD3DHandler d3d = new IGCCD3DHandler();
+            int[] errors = new int[7];
 
-            handler.GetDisplayData(SetYCbCr, Array.Empty<byte>(), out int getError);
-            handler.SetDisplayData(GetEDID, Array.Empty<byte>(), out int setError);
+            display.GetDisplayData(SetYCbCr, Array.Empty<byte>(), out errors[0]);
+            display.SetDisplayData(GetEDID, Array.Empty<byte>(), out errors[1]);
+            system.GetSystemData(SetYCbCr, Array.Empty<byte>(), out errors[2]);
+            system.SetSystemData(SystemGuids.GUID_GET_DRIVER_VERSION, Array.Empty<byte>(), out errors[3]);
+            power.GetPowerData(SetYCbCr, Array.Empty<byte>(), out errors[4]);
+            byte[] code = d3d.GetD3DData(D3DGuids.GUID_SAVE_GAME_DATA, Array.Empty<byte>(), out errors[5]);
+            d3d.SetD3DData(D3DGuids.GUID_GET_GAME_SETTINGS, Array.Empty<byte>(), out errors[6]);
 
-            Assert.Equal(-1, getError);
-            Assert.Equal(-1, setError);
+            Assert.All(errors, e => Assert.Equal(-1, e));
+            Assert.Equal(101, BitConverter.ToInt32(code));
         }
     }
 }

@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
 using PellaRel.ZALSAREL.COMLibrary;
+using PellaRel.ZALSAREL.COMLibrary.D3D;
 using PellaRel.ZALSAREL.COMLibrary.Display;
+using PellaRel.ZALSAREL.COMLibrary.Power;
+using PellaRel.ZALSAREL.COMLibrary.System;
 
 namespace PellaRel.ZALSAREL.COMLibrary.Example
 {
@@ -40,6 +43,18 @@ namespace PellaRel.ZALSAREL.COMLibrary.Example
                 case "Display":
                     IIGCCDisplayHandler display = new IGCCDisplayHandler();
                     result = get ? display.GetDisplayData(guid, input, out errorCode) : display.SetDisplayData(guid, input, out errorCode);
+                    break;
+                case "System":
+                    IIGCCSystemHandler system = new IGCCSystemHandler();
+                    result = get ? system.GetSystemData(guid, input, out errorCode) : system.SetSystemData(guid, input, out errorCode);
+                    break;
+                case "Power":
+                    IIGCCPowerHandler power = new IGCCPowerHandler();
+                    result = get ? power.GetPowerData(guid, input, out errorCode) : power.SetPowerData(guid, input, out errorCode);
+                    break;
+                case "D3D":
+                    IIGCCD3DHandler d3d = new IGCCD3DHandler();
+                    result = get ? d3d.GetD3DData(guid, input, out errorCode) : d3d.SetD3DData(guid, input, out errorCode);
                     break;
                 default:
                     Console.Error.WriteLine($"unknown handler {args[0]}");

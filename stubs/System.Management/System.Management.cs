@@ -2,6 +2,8 @@
 // Linux. Only the members the program calls. A query names one WMI class; the searcher answers the
 // classes and properties the program reads from this machine's /proc, /sys and /etc/os-release, with
 // the property types WMI gives them. A class this machine has no source for yields no objects.
+// Win32_VideoController lists first the graphics adapter that the native stand-in simulates, as its
+// registry describes the driver.
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
@@ -314,6 +316,18 @@ namespace System.Management
         /// </summary>
         private static IEnumerable<ManagementObject> VideoControllers()
         {
+            // First the simulated graphics adapter that the program drives (the native stand-in),
+            // as its driver key in the registry describes it.
+            const string driverKey = @"SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}\0000";
+            string simulatedName = RegistryString(driverKey, "DriverDesc");
+            if (simulatedName != null)
+            {
+                string date = RegistryString(driverKey, "DriverDate");
+                yield return New(
+                    ("Name", simulatedName),
+                    ("DriverVersion", RegistryString(driverKey, "DriverVersion")),
+                    ("DriverDate", date != null ? ManagementDateTimeConverter.ToDmtfDateTime(DateTime.ParseExact(date, "M-d-yyyy", CultureInfo.InvariantCulture)) : null));
+            }
             const string pci = "/sys/bus/pci/devices";
             if (!Directory.Exists(pci))
             {
@@ -345,6 +359,38 @@ namespace System.Management
                     ("DriverDate", version != null && Directory.Exists(modules) ? ManagementDateTimeConverter.ToDmtfDateTime(Directory.GetLastWriteTime(modules)) : null),
                     ("AdapterRAM", largest > 0 ? (uint)Math.Min(largest, uint.MaxValue) : null),
                     ("PNPDeviceID", pnpDeviceID));
+            }
+        }
+
+        [System.Runtime.InteropServices.DllImport("advapi32.dll", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+        private static extern int RegOpenKeyExW(IntPtr hKey, string subKey, uint options, uint samDesired, out IntPtr result);
+
+        [System.Runtime.InteropServices.DllImport("advapi32.dll", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+        private static extern int RegQueryValueExW(IntPtr hKey, string valueName, IntPtr reserved, out uint type, char[] data, ref uint size);
+
+        [System.Runtime.InteropServices.DllImport("advapi32.dll")]
+        private static extern int RegCloseKey(IntPtr hKey);
+
+        /// <summary>
+        /// A string value under HKEY_LOCAL_MACHINE, or null when there is none or no registry.
+        /// </summary>
+        private static string RegistryString(string key, string value)
+        {
+            try
+            {
+                if (RegOpenKeyExW(new IntPtr(unchecked((int)0x80000002)), key, 0, 0x20019 /* KEY_READ */, out IntPtr handle) != 0)
+                {
+                    return null;
+                }
+                char[] data = new char[260];
+                uint size = (uint)data.Length * 2;
+                int result = RegQueryValueExW(handle, value, IntPtr.Zero, out uint type, data, ref size);
+                RegCloseKey(handle);
+                return result == 0 && type == 1 /* REG_SZ */ ? new string(data, 0, (int)size / 2).TrimEnd('\0') : null;
+            }
+            catch (Exception)
+            {
+                return null;
             }
         }
 

@@ -33,17 +33,17 @@ _Static_assert(sizeof(SystemInfo) == 617, "CUI_ESC_GET_SYSTEM_INFO_ARGS");
 #define COM_ESC_GET_VERSION 207
 #define DD_ESC_GET_VERSION 9
 
-int display_features_answer(uint32_t minor, uint8_t *args, uint32_t n); /* display_features.c */
+int escape_state_answer(uint8_t *data, uint32_t size); /* escape_state.c */
 
 void escape_answer(uint8_t *data, uint32_t size)
 {
-    if (size < sizeof(EscapeHeader))
+    if (size < sizeof(EscapeHeader) || escape_state_answer(data, size))
         return;
     EscapeHeader *h = (EscapeHeader *)data;
     uint8_t *args = data + sizeof *h;
     uint32_t n = size - sizeof *h;
     int legacy = h->escapeVersion == 2 && h->fileVersion == 1;
-    if (h->major != 1 || (legacy && display_features_answer(h->minor, args, n)))
+    if (h->major != 1)
         return;
     if ((legacy ? h->minor == COM_ESC_GET_VERSION : h->minor == DD_ESC_GET_VERSION) && n >= sizeof(Version))
         *(Version *)args = (Version){ 2, 1 };

@@ -71,6 +71,7 @@ double wh_now(void);                                            /* machine clock
 #define SIM_GDI_NAME "\\\\.\\DISPLAY1"
 #define SIM_MEMORY (16ULL << 30)       /* system memory */
 #define SIM_DRIVER_VERSION "26.20.100.7158"
+#define SIM_DRIVER_DATE "8-27-2019"        /* month-day-year, as the driver key keeps it */
 #define SIM_EUS_PER_SUBSLICE 8
 #define SIM_SUBSLICES_PER_SLICE 3
 #define SIM_SLICES 1

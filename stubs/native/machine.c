@@ -181,8 +181,8 @@ double wh_now(void)
     return ts.tv_sec + ts.tv_nsec / 1e9;
 }
 
-/* The installed driver's own values, present until someone overwrites them: its description and
-   the driver-store folder that holds the sysman loader and vulkan (this library's folder, where the
+/* The installed driver's own values, present until someone overwrites them: its description,
+   version and date, and the driver-store folder that holds the sysman loader and vulkan (this library's folder, where the
    build puts them). The monitor's hardware key holds its EDID, as Windows keeps it. */
 int reg_builtin(const char *key, const char *name, DWORD *type, const void **data, DWORD *len)
 {
@@ -195,6 +195,10 @@ int reg_builtin(const char *key, const char *name, DWORD *type, const void **dat
             text = SIM_ADAPTER_NAME;
         else if (strcasecmp(name, "DriverStorePathForMDF") == 0)
             text = wh_lib_dir();
+        else if (strcasecmp(name, "DriverVersion") == 0)
+            text = SIM_DRIVER_VERSION;
+        else if (strcasecmp(name, "DriverDate") == 0)
+            text = SIM_DRIVER_DATE;
     }
     snprintf(buf, sizeof buf, ENUM_KEY "%s\\Device Parameters", sim_devices[SIM_DEV_MONITOR].instance);
     if (strcasecmp(key, buf) == 0 && strcasecmp(name, "EDID") == 0)

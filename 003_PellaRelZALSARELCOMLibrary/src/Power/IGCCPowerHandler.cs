@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using PellaRel.ZALSAREL.CoreLibrary.Power.SDK;
+using PellaRel.ZALSAREL.CoreLibrary.Power.COM;
 
 namespace PellaRel.ZALSAREL.COMLibrary.Power
 {

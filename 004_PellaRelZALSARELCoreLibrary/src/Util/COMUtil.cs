@@ -21,6 +21,14 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Util
         }
 
         /// <summary>
+        /// The byte form of an ErrorCode, as GetCode(int) packs it.
+        /// </summary>
+        public static byte[] GetCode(ErrorCode code)
+        {
+            return GetCode((int)code);
+        }
+
+        /// <summary>
         /// Any exception, including access denied, is reported as not administrator, so callers get
         /// false and never a throw.
         /// </summary>

@@ -84,6 +84,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver
 
         // Power
         bool GetConnectedStandbyStatus();
+        NTStatus ProcessGetKMDDTPFCall(PellaRel.ZALSAREL.CoreLibrary.Power.SDK.Model.SDKInputGetDPTFParams inputData, ref PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model.KPE_DATA outputData);
         PowerPlanTypes GetActivePlan(PowerCharge chargeType);
         NTStatus SetActivePowerPlan(PowerPlanTypes powerPlan, PowerCharge chargeType);
         Dictionary<Tuple<PowerCharge, PowerPlanTypes>, Power_Features> GetSupportedFeatures(PowerCharge chargeType);

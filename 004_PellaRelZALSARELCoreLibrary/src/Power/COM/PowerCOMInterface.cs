@@ -1,7 +1,9 @@
+using PellaRel.ZALSAREL.CoreLibrary.Driver;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
+using PellaRel.ZALSAREL.CoreLibrary.Power.SDK.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Util;
 using System;
 using System.Threading.Tasks;
@@ -37,25 +39,27 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.COM
 
                 // A null GUID also lands here, since the null check only guards the compare.
                 errorCode = -1;
-                return COMUtil.GetErrorCode(101);
+                return COMUtil.GetCode(101);
             }
             catch (Exception ex)
             {
                 errorCode = -2;
                 LoggingServices.Instance.WriteLine<PowerCOMInterface>($"GetPowerData. Exception:{ex.Message}{ex.InnerException}", LogLevel.Error);
-                return COMUtil.GetErrorCode(-2);
+                return COMUtil.GetCode(-2);
             }
         }
 
-        public int SetDisplayData(string strGUID, byte[] inputByteData)
+        public byte[] SetPowerData(string strGUID, byte[] inputByteData, out int errorCode)
         {
             // Both branches return a status code and the input is never read, so no data is ever
             // set here.
             if (COMUtil.IsUserAdministrator())
             {
-                return 101;
+                errorCode = 101;
+                return COMUtil.GetCode(errorCode);
             }
-            return 50;
+            errorCode = 50;
+            return COMUtil.GetCode(errorCode);
         }
 
         /// <summary>
@@ -66,34 +70,21 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.COM
         {
             try
             {
-                // Param1 selects the request sent to the driver; the other fields stay zero.
-                PC_ESCAPE_KPE_DPTF_DATA input = new PC_ESCAPE_KPE_DPTF_DATA()
+                // A read of the parameter the driver codes as Param1 0x504D545F, the temperature;
+                // the driver's reply is the typed value.
+                SDKInputGetDPTFParams input = new SDKInputGetDPTFParams()
                 {
-                    Operation = 0,
-                    Status = 0,
-                    Param1 = 0x504D545F,
-                    Param2 = 0,
-                    Param3 = 0,
-                    Param4 = 0,
-                    Param5 = 0,
+                    OPERATIONType = KPE_OPERATION.KPE_GET_HANDLER,
+                    ParamType = DPTF_OPS.DPTF_KPE_DGFX_GET_TEMP,
                 };
-                PC_ESCAPE_KPE_DPTF_DATA output = new PC_ESCAPE_KPE_DPTF_DATA()
-                {
-                    Operation = 0,
-                    Status = 0,
-                    Param1 = 0,
-                    Param2 = 0,
-                    Param3 = 0,
-                    Param4 = 0,
-                    Param5 = 0,
-                };
-                EscapeCall e = EscapeCall.GetEscapeInterface();
+                KPE_DATA output = new KPE_DATA();
+                IEscapeInterface e = new EscapeCall().GetEscapeInterface();
                 // When no escape interface exists the call is skipped and the zeroed output is
                 // still serialized, so the caller gets bytes that look like a result.
                 if (e != null)
                 {
                     LoggingServices.Instance.WriteLine<PowerCOMInterface>($"Calling DPTF", LogLevel.Debug);
-                    NativeMethods.NTStatus status = e.ProcessKMDDTPFCall(ref input, ref output);
+                    NativeMethods.NTStatus status = e.ProcessGetKMDDTPFCall(input, ref output);
                     // A failed driver status is only logged; the output is returned as if the call
                     // had worked and errorCode stays 0.
                     if (status == NativeMethods.NTStatus.STATUS_SUCCESS)
@@ -106,7 +97,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.COM
                     }
                 }
 
-                byte[] outputPayload = MemoryStreamManager.ObjectToByteArrays(output);
+                byte[] outputPayload = DriverInterface<KPE_DATA>.GetByteArray(output);
                 return await Task.FromResult(outputPayload);
             }
             catch (Exception ex)

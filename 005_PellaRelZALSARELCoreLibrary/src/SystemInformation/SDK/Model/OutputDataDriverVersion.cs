@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+
+namespace PellaRel.ZALSAREL.CoreLibrary.SystemInformation.SDK.Model
+{
+    /// <summary>
+    /// The graphics driver's version as a fixed 260-character Unicode string.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 1)]
+    public struct OutputDataDriverVersion
+    {
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)] public string Version;
+    }
+}
