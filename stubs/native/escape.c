@@ -37,6 +37,8 @@ int lace_answer(int legacy, uint32_t minor, uint8_t *args, uint32_t n); /* lace.
 int escape_state_answer(uint8_t *data, uint32_t size); /* escape_state.c */
 int escape_yangra_answer(uint32_t major, uint32_t minor, uint8_t *args, uint32_t n); /* escape_yangra.c */
 
+void edid_answer(uint8_t *args);
+
 void escape_answer(uint8_t *data, uint32_t size)
 {
     if (size < sizeof(EscapeHeader))
@@ -68,13 +70,16 @@ void escape_answer(uint8_t *data, uint32_t size)
         wh_put_w(s->adapterType, 256, SIM_ADAPTER_NAME);
     }
     else if (legacy && h->minor == COM_ESC_GET_EDID && n >= 8 + sizeof sim_edid)
-    {
-        /* int displayUid, uint block, byte edid[128]: the panel has one block */
-        int32_t uid;
-        uint32_t block;
-        memcpy(&uid, args, 4);
-        memcpy(&block, args + 4, 4);
-        if (uid == SIM_TARGET_ID && block == 0)
-            memcpy(args + 8, sim_edid, sizeof sim_edid);
-    }
+        edid_answer(args);
+}
+
+/* int displayUid, uint block, byte edid[128] (either generation): the panel has one block */
+void edid_answer(uint8_t *args)
+{
+    int32_t uid;
+    uint32_t block;
+    memcpy(&uid, args, 4);
+    memcpy(&block, args + 4, 4);
+    if (uid == SIM_TARGET_ID && block == 0)
+        memcpy(args + 8, sim_edid, sizeof sim_edid);
 }

@@ -16,6 +16,8 @@
 #include <strings.h>
 
 #define DD_ESC_GET_EDID 5
+
+void edid_answer(uint8_t *args);
 #define DD_ESC_GET_VERSION 9
 #define DD_ESC_GET_SET_SHARPNESS_FACTOR 15
 #define MISC_ESCAPE_MAJOR 106
@@ -96,13 +98,7 @@ int escape_yangra_answer(uint32_t major, uint32_t minor, uint8_t *args, uint32_t
     }
     if (minor == DD_ESC_GET_EDID && n >= 8 + sizeof sim_edid)
     {
-        /* int displayUid, uint block, byte edid[128]: the panel has one block */
-        int32_t uid;
-        uint32_t block;
-        memcpy(&uid, args, 4);
-        memcpy(&block, args + 4, 4);
-        if (uid == SIM_TARGET_ID && block == 0)
-            memcpy(args + 8, sim_edid, sizeof sim_edid);
+        edid_answer(args); /* escape.c */
         return 1;
     }
     if (minor == DD_ESC_GET_SET_SHARPNESS_FACTOR && n >= sizeof(Sharpness))
