@@ -6,7 +6,7 @@ using PellaRel.ZALSAREL.WinService.BackgroundActivity.Video;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using Microsoft.Win32;
 
-using LogLevel = PellaRel.ZALSAREL.CoreLibrary.Logging.LogLevel;
+using LogLevel = IXROREL.CommonLibrary.Logging.LogLevel;
 
 namespace PellaRel.ZALSAREL.WinService;
 

@@ -43,6 +43,9 @@ namespace IXROREL.CommonLibrary.Logging
         Preferences = 0x00020000U, //0000 0000 0000 0010 0000 0000 0000 0000
         GlobalPreferences = 0x00040000U,
 
+        //Sub-filter for messages meant for the log file only
+        File = 0x00080000U,
+
         //Groupings for Primary-level filters
         AllHome = Home | Programs | Capture,
         AllDisplay = DisplayGeneral | DisplayInfo | DisplayColor,

@@ -1,8 +1,10 @@
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.WinService.BackgroundActivity.SysmanEnvironment;
+using PellaRel.ZALSAREL.WinService.BackgroundActivity.System;
 using PellaRel.ZALSAREL.WinService.BackgroundActivity.Video;
 using System;
 using System.Threading.Tasks;
+using LogLevel = IXROREL.CommonLibrary.Logging.LogLevel;
 
 namespace PellaRel.ZALSAREL.WinService.BackgroundActivity
 {
@@ -13,12 +15,14 @@ namespace PellaRel.ZALSAREL.WinService.BackgroundActivity
     public class ServiceUserBackgroundManager
     {
 
-        public async Task InvokeAsync(Sysman sysman, MediaKeysInitializer mediaKeysInitializer)
+        public async Task InvokeAsync(Sysman sysman, ALSSensor alsSensor, MediaKeysInitializer mediaKeysInitializer)
         {
             try
             {
                 // Sysman runs first; a failure it throws here would skip the media-keys step.
                 await sysman.Invoke();
+
+                await alsSensor.Invoke();
 
                 await mediaKeysInitializer.Invoke();
             }

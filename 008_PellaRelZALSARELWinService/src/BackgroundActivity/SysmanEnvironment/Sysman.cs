@@ -1,6 +1,7 @@
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using System;
 using System.Threading.Tasks;
+using LogLevel = IXROREL.CommonLibrary.Logging.LogLevel;
 
 namespace PellaRel.ZALSAREL.WinService.BackgroundActivity.SysmanEnvironment
 {

@@ -1,6 +1,6 @@
 using PellaRel.ZALSAREL.CoreLibrary.SystemInformation;
-using LogFilters = PellaRel.ZALSAREL.CoreLibrary.Logging.LogFilters;
-using LogLevel = PellaRel.ZALSAREL.CoreLibrary.Logging.LogLevel;
+using LogFilters = IXROREL.CommonLibrary.Logging.LogFilters;
+using LogLevel = IXROREL.CommonLibrary.Logging.LogLevel;
 using LoggingServices = PellaRel.ZALSAREL.CoreLibrary.Logging.LoggingServices;
 
 namespace PellaRel.ZALSAREL.WinService.BackgroundActivity.System
@@ -23,7 +23,7 @@ namespace PellaRel.ZALSAREL.WinService.BackgroundActivity.System
             catch (Exception ex)
             {
                 isSensorAvailable = false;
-                LoggingServices.Instance.WriteLine<ALSSensor>("AlsSensor.Invoke. Exception:" + ex.Message + ex.InnerException, LogLevel.Error, filter: LogFilters.File);
+                LoggingServices.Instance.WriteLine<ALSSensor>("AlsSensor.Invoke. Exception:" + ex.Message + ex.InnerException, LogLevel.Error, filters: LogFilters.File);
             }
         }
     }

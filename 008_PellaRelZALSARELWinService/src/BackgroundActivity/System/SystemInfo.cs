@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using LogLevel = IXROREL.CommonLibrary.Logging.LogLevel;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using PellaRel.ZALSAREL.CoreLibrary.SystemInformation.Svc;
 

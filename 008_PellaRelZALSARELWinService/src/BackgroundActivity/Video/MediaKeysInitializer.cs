@@ -1,6 +1,7 @@
 using Microsoft.Win32;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
 using System.Threading.Tasks;
+using LogLevel = IXROREL.CommonLibrary.Logging.LogLevel;
 using System;
 
 namespace PellaRel.ZALSAREL.WinService.BackgroundActivity.Video
