@@ -5,10 +5,12 @@ using System.Text;
 using Microsoft.Win32;
 using PellaRel.ZALSAREL.CoreLibrary.Constants;
 using PellaRel.ZALSAREL.CoreLibrary.D3D.Model;
+using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
+using PellaRel.ZALSAREL.CoreLibrary.Util;
 
 namespace PellaRel.ZALSAREL.CoreLibrary.Registry
 {
@@ -168,17 +170,36 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
         }
 
         /// <summary>
+        /// True when the driver key of the primary graphics adapter holds the Inst value, that is,
+        /// the extension's settings live under the adapter rather than under a software component.
+        /// </summary>
+        public static bool KeyUnderPrimaryAdapter()
+        {
+            IntPtr hKRHandle = GetHKRHandle();
+            if (hKRHandle == IntPtr.Zero || hKRHandle.ToInt64() == -1)
+            {
+                return false;
+            }
+            int type = 0;
+            int size = 2048;
+            StringBuilder szData = new StringBuilder(1024);
+            bool found = NativeMethods.RegQueryValueEx(hKRHandle, DataConstants.REG_SUBKEY_INST, IntPtr.Zero, ref type, szData, ref size) == NativeMethods.WinError.Success;
+            NativeMethods.RegCloseKey(hKRHandle);
+            return found;
+        }
+
+        /// <summary>
         /// Reads a value under HKLM\CUI_ROOT_REGKEY\subKey: int for a DWORD, byte[] for binary data,
         /// string for a string; null when the key or value is missing.
         /// </summary>
         public static object ReadHKLM(string subKey, string valueName, bool writeable = false, bool registry32 = false)
         {
-            return ReadValue(NativeMethods.HKEY_LOCAL_MACHINE, subKey, valueName, writeable, registry32);
+            return ReadValue(NativeMethods.HKEY_LOCAL_MACHINE, DataConstants.CUI_ROOT_REGKEY + subKey, valueName, writeable, registry32);
         }
 
         public static object ReadHKCU(string subKey, string valueName, bool writeable = false, bool registry32 = false)
         {
-            return ReadValue(NativeMethods.HKEY_CURRENT_USER, subKey, valueName, writeable, registry32);
+            return ReadValue(NativeMethods.HKEY_CURRENT_USER, DataConstants.CUI_ROOT_REGKEY + subKey, valueName, writeable, registry32);
         }
 
         /// <summary>
@@ -257,11 +278,62 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
             return written;
         }
 
-        private static object ReadValue(IntPtr root, string subKey, string valueName, bool writeable, bool registry32)
+        /// <summary>
+        /// Reads a display's colour value of the current user: a QWORD holding the double's bits,
+        /// named after the key, under HKCU\CUI_ROOT_REGKEY\Display\displayId. False (and 0) when
+        /// it is missing.
+        /// </summary>
+        public static bool GetDisplayKey(int displayId, DisplayRegistryKey key, out double value)
+        {
+            value = 0;
+            if (!(ReadHKCU(DisplayKeyPath(displayId), key.ToString()) is byte[] data) || data.Length != sizeof(long))
+            {
+                return false;
+            }
+            value = DataTypeConversion.Hex2Double(BitConverter.ToInt64(data, 0));
+            return true;
+        }
+
+        /// <summary>
+        /// Writes a display's colour value into the hive of the user with the given SID
+        /// (HKEY_USERS\sid), where GetDisplayKey reads it when that user is the current one; false
+        /// when the user's hive is not loaded or the write fails.
+        /// </summary>
+        public static bool SetDisplayKey(int displayId, DisplayRegistryKey key, double value, string sid)
+        {
+            if (NativeMethods.RegOpenKeyEx(NativeMethods.HKEY_USERS, sid, 0, KEY_READ | KEY_WRITE, out IntPtr hUser) != NativeMethods.WinError.Success)
+            {
+                return false;
+            }
+            try
+            {
+                byte[] data = BitConverter.GetBytes(DataTypeConversion.Double2Hex(value));
+                return WriteValue(hUser, DisplayKeyPath(displayId), key.ToString(), data, RegistryValueKind.QWord, false);
+            }
+            finally
+            {
+                NativeMethods.RegCloseKey(hUser);
+            }
+        }
+
+        /// <summary>
+        /// True when the current user's IgnoreColorToggle DWORD under REG_SUBKEY_IGN is 1.
+        /// </summary>
+        public static bool GetColorToggleFlag()
+        {
+            return ReadValue(NativeMethods.HKEY_CURRENT_USER, DataConstants.REG_SUBKEY_IGN, DataConstants.REG_IGNORE_COLOR_TOGGLE, false, false) is int flag && flag == 1;
+        }
+
+        private static string DisplayKeyPath(int displayId)
+        {
+            return "Display\\" + displayId;
+        }
+
+        private static object ReadValue(IntPtr root, string keyPath, string valueName, bool writeable, bool registry32)
         {
             object value = null;
             uint access = (writeable ? KEY_READ | KEY_WRITE : KEY_READ) | (registry32 ? KEY_WOW64_32KEY : 0);
-            if (NativeMethods.RegOpenKeyEx(root, DataConstants.CUI_ROOT_REGKEY + subKey, 0, access, out IntPtr hKey) != NativeMethods.WinError.Success)
+            if (NativeMethods.RegOpenKeyEx(root, keyPath, 0, access, out IntPtr hKey) != NativeMethods.WinError.Success)
             {
                 return null;
             }
@@ -295,7 +367,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
             }
             catch (Exception ex)
             {
-                LoggingServices.Instance.WriteLine<RegistryCalls>("ReadValue. " + subKey + "\\" + valueName + " Exception:" + ex.Message + ex.InnerException, LogLevel.Error);
+                LoggingServices.Instance.WriteLine<RegistryCalls>("ReadValue. " + keyPath + "\\" + valueName + " Exception:" + ex.Message + ex.InnerException, LogLevel.Error);
             }
             finally
             {
