@@ -1,8 +1,8 @@
 namespace IXROREL.CommonLibrary.Logging
 {
     /// <summary>
-    /// Verbose to Fatal are ordered from least to most severe, implicitly numbered 0-5; Trace and
-    /// Critical follow.
+    /// Verbose to Fatal are ordered from least to most severe, implicitly numbered 0-5; Trace
+    /// follows. Critical is the name some callers give Fatal.
     /// </summary>
     public enum LogLevel
     {
@@ -13,6 +13,6 @@ namespace IXROREL.CommonLibrary.Logging
         Error,
         Fatal,
         Trace,
-        Critical
+        Critical = Fatal
     }
 }
