@@ -1,7 +1,8 @@
 // Stand-in for System.Management (WMI queries through ManagementObjectSearcher), which throws on
 // Linux. Only the members the program calls. A query names one WMI class; the searcher answers the
 // classes and properties the program reads from this machine's /proc, /sys and /etc/os-release, with
-// the property types WMI gives them. A class this machine has no source for yields no objects.
+// the property types WMI gives them. A class the searcher has no source for throws, as WMI does
+// for an invalid class.
 // Win32_VideoController lists first the graphics adapter that the native stand-in simulates, as its
 // registry describes the driver.
 using System.Collections;

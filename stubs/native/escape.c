@@ -5,13 +5,15 @@
  * code 1 and minor codes from the legacy table when the header carries the driver's versions.
  * The queries the code needs on its main path are answered as this adapter: its escape version
  * (under either generation's code), system information (memory, OS, GOP, chipset family, CPU)
- * and the panel's EDID. Every other escape succeeds and leaves the caller's buffer as sent.
+ * and the panel's EDID. The state that the code sets and reads back is kept by the files this one
+ * hands escapes to: lace.c (the ambient light of the power-conservation escape), escape_state.c
+ * (colour features and DPTF parameters), escape_yangra.c (the newer generation's driver, chosen by
+ * WINHOST_DRIVER). Every other escape succeeds and leaves the caller's buffer as sent.
  */
 #include "host.h"
 #include <stdio.h>
 #include <string.h>
 
-typedef struct { uint32_t reserved; uint16_t escapeVersion, fileVersion; uint32_t major, minor; } EscapeHeader;
 typedef struct { uint16_t escapeVersion, fileVersion; } Version;
 #pragma pack(push, 1)
 typedef struct
@@ -57,16 +59,16 @@ void escape_answer(uint8_t *data, uint32_t size)
     {
         SystemInfo *s = (SystemInfo *)args;
         memset(s, 0, sizeof *s);
-        s->minVidMem = 64;
+        s->minVidMem = SIM_MIN_VIDMEM;
         s->maxVidMem = (uint32_t)(SIM_DEDICATED >> 20);
         s->inUseVidMem = (uint32_t)((SIM_DEDICATED + SIM_MEMORY / 2) >> 20);
         s->systemMemTotal = (uint32_t)(SIM_MEMORY >> 20);
-        s->wddmVersion = 2600; /* WDDM 2.6, as a 26.20 driver */
+        s->wddmVersion = SIM_WDDM_VERSION;
         s->versionType = 1;
-        wh_put_w((WCHAR *)s->buildNum, 32, "9.0.1079");
-        s->platformType = 2;   /* mobile */
-        s->chipsetFamily = 20; /* a Gen9 family */
-        s->cpuId = 3;
+        wh_put_w((WCHAR *)s->buildNum, 32, SIM_GOP_VERSION);
+        s->platformType = SIM_PLATFORM_TYPE;
+        s->chipsetFamily = SIM_PRODUCT_FAMILY;
+        s->cpuId = SIM_CPU_TYPE;
         wh_put_w(s->adapterType, 256, SIM_ADAPTER_NAME);
     }
     else if (legacy && h->minor == COM_ESC_GET_EDID && n >= 8 + sizeof sim_edid)

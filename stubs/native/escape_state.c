@@ -20,7 +20,6 @@
 #define PC_ESCAPE_DPTF_HANDLER 34
 
 #pragma pack(push, 1)
-typedef struct { uint32_t reserved; uint16_t escapeVersion, fileVersion; uint32_t major, minor; } EscapeHeader;
 typedef struct
 {
     uint32_t opType; /* 1 get, 2 set */
@@ -94,13 +93,15 @@ static int display_answer(uint32_t minor, uint8_t *args, uint32_t n)
     return 0;
 }
 
-/* the adapter's own values: temperature (°C), power limits 1 and 2 and the peak limits (mW),
-   the power limit 1 time window (s) */
+/* the adapter's own values: its temperature now (°C, as sysman reports it), power limits 1 and 2
+   and the peak limits (mW), the power limit 1 time window (s) */
 static DWORD dptf_default(const char *code)
 {
     static const struct { const char *code; DWORD value; } defaults[] = {
-        { "_TMP", 45 }, { "GPL0", 15000 }, { "BPL0", 25000 }, { "GTAU", 28 }, { "PPA0", 30000 }, { "PPB0", 20000 },
+        { "GPL0", 15000 }, { "BPL0", 25000 }, { "GTAU", 28 }, { "PPA0", 30000 }, { "PPB0", 20000 },
     };
+    if (!strcmp(code, "_TMP"))
+        return (DWORD)(sim_gpu_temperature() + 0.5);
     for (size_t i = 0; i < sizeof defaults / sizeof defaults[0]; i++)
         if (!strcmp(defaults[i].code, code))
             return defaults[i].value;

@@ -73,19 +73,19 @@ int escape_yangra_answer(uint32_t major, uint32_t minor, uint8_t *args, uint32_t
     {
         SystemInfo *s = (SystemInfo *)args;
         memset(s, 0, sizeof *s);
-        s->productFamily = 20; /* a Gen9 family */
-        s->platformType = 2;   /* mobile */
-        s->cpuType = 3;
+        s->productFamily = SIM_PRODUCT_FAMILY;
+        s->platformType = SIM_PLATFORM_TYPE;
+        s->cpuType = SIM_CPU_TYPE;
         s->deviceId = SIM_DEVICE_ID;
         s->revId = SIM_REVISION;
         wh_put_w(s->adapterString, 256, SIM_ADAPTER_NAME);
         s->maxSupportedPipes = 3;
-        s->minVidMem = 64;
+        s->minVidMem = SIM_MIN_VIDMEM;
         s->maxVidMem = (uint32_t)(SIM_DEDICATED >> 20);
         s->inUseVidMem = (uint32_t)((SIM_DEDICATED + SIM_MEMORY / 2) >> 20);
         s->systemMemTotal = (uint32_t)(SIM_MEMORY >> 20);
-        s->wddmVersion = 2600;
-        wh_put_w((WCHAR *)s->gopVersion, 32, "9.0.1079");
+        s->wddmVersion = SIM_WDDM_VERSION;
+        wh_put_w((WCHAR *)s->gopVersion, 32, SIM_GOP_VERSION);
         return 1;
     }
     if (major != 1)

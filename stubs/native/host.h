@@ -78,6 +78,16 @@ double wh_now(void);                                            /* machine clock
 #define SIM_MIN_MHZ 350
 #define SIM_MAX_MHZ 1150
 #define SIM_DEDICATED (128ULL << 20)   /* stolen video memory */
+#define SIM_MIN_VIDMEM 64              /* MB */
+#define SIM_WDDM_VERSION 2600          /* WDDM 2.6, as a 26.20 driver */
+#define SIM_GOP_VERSION "9.0.1079"
+#define SIM_PLATFORM_TYPE 2            /* mobile */
+#define SIM_PRODUCT_FAMILY 20          /* a Gen9 family */
+#define SIM_CPU_TYPE 3
+double sim_gpu_temperature(void);      /* sysman.c: the GPU's temperature now, degrees C */
+
+/* the header of a driver escape's private data (both escape generations) */
+typedef struct { uint32_t reserved; uint16_t escapeVersion, fileVersion; uint32_t major, minor; } EscapeHeader;
 extern const LUID sim_luid;
 extern const uint8_t sim_edid[128];
 extern const GUID guid_class_display, guid_class_system, guid_class_monitor;

@@ -71,6 +71,11 @@ static double load_integral(int e, double t)
     return w[0] * t - w[1] * w[2] * (cos(t / w[2] + w[3]) - cos(w[3]));
 }
 
+double sim_gpu_temperature(void)
+{
+    return 38 + 40 * load(0, wh_now());
+}
+
 static uint64_t usec(double t)
 {
     return (uint64_t)(t * 1e6);
@@ -358,7 +363,7 @@ EXPORT int zetSysmanTemperatureGetConfig(void *hTemperature, TempConfig *p)
 EXPORT int zetSysmanTemperatureGetState(void *hTemperature, double *pTemperature)
 {
     CHECK(hTemperature, temp, pTemperature);
-    *pTemperature = 38 + 40 * load(0, wh_now());
+    *pTemperature = sim_gpu_temperature();
     return ZE_RESULT_SUCCESS;
 }
 

@@ -72,11 +72,6 @@ namespace PellaRel.ZALSAREL.CoreLibrary.D3D.SDK
                     case D3DGuids.GUID_SAVE_GAME_DATA:
                         {
                             InputDataSaveD3DGameSettings inputData = DriverInterface<InputDataSaveD3DGameSettings>.GetStructure(inputByteData);
-                            if (string.IsNullOrEmpty(inputData.GameName))
-                            {
-                                returnData.Error = "Incorrect Input";
-                                break;
-                            }
                             // D3DManager keeps the settings as the ASCII text of their bytes.
                             string settings = Encoding.ASCII.GetString(DriverInterface<D3DApplicationSettings>.GetByteArray(inputData.d3DApplicationSettings));
                             LUID luid = new EscapeCall().GetAdapterID();

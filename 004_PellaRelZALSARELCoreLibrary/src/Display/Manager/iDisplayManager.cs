@@ -13,7 +13,10 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
         List<Model.DisplayAdapter> DisplayAdaptersList { get; }
         // ################    Member Methods    ################       
         void SetCurrentModeParameters(int displayID, ref Model.DisplayMode mode);
-        DispModeError ForceModeEnumeration();
+        /// <summary>
+        /// Leaving allowChanges false keeps enumeration from changing the active modes.
+        /// </summary>
+        DispModeError ForceModeEnumeration(bool allowChanges = false);
         NativeMethods.WinError GetDisplayConfig(QueryDisplayFlags queryFlags, ref DCPathInfo[] pathInfo, ref DCModeInfo[] modeInfo);
         DisplayMode GetTargetPreferredMode(DCPathTargetInfo targetInfo);
         DispModeError DeActivateDisplay(int displayUID);

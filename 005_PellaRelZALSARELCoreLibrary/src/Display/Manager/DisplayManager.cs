@@ -50,7 +50,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
             }
         }
 
-        public DispModeError ForceModeEnumeration()
+        public DispModeError ForceModeEnumeration(bool allowChanges = false)
         {
             DispModeError result = DispModeError.Failed;
             try
