@@ -53,18 +53,6 @@ namespace Tests
             return process;
         }
 
-        private static bool WaitFor(Func<bool> condition, int seconds = 30)
-        {
-            for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100))
-            {
-                if (condition())
-                {
-                    return true;
-                }
-            }
-            return condition();
-        }
-
         private bool Printed(string text)
         {
             lock (_output) return _output.ToString().Contains(text);
@@ -84,17 +72,17 @@ namespace Tests
         {
             File.WriteAllText(LuxFile, "100");
             using Process helper = Start(terminal: true);
-            Assert.True(WaitFor(() => Printed("Initialization and checks succeeded.")), _output.ToString());
+            Assert.True(ServiceProcess.WaitFor(() => Printed("Initialization and checks succeeded.")), _output.ToString());
 
             File.WriteAllText(LuxFile, "300");
-            Assert.True(WaitFor(() => DriverLux() == 300), _output.ToString());
+            Assert.True(ServiceProcess.WaitFor(() => DriverLux() == 300), _output.ToString());
             // 20 lux is enough for the sensor to report, not for the helper to send.
             File.WriteAllText(LuxFile, "320");
             Thread.Sleep(1500);
             Assert.Equal(300u, DriverLux());
             // Measured from the last value sent, not the last reading.
             File.WriteAllText(LuxFile, "340");
-            Assert.True(WaitFor(() => DriverLux() == 340), _output.ToString());
+            Assert.True(ServiceProcess.WaitFor(() => DriverLux() == 340), _output.ToString());
 
             helper.StandardInput.Write("q");
             helper.StandardInput.Flush();

@@ -231,7 +231,7 @@ namespace Tests
         /// <summary>
         /// An address on this machine whose port nothing listens on.
         /// </summary>
-        private static string FreeAddress()
+        internal static string FreeAddress()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

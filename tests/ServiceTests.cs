@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text.Json;
 using System.Threading;
@@ -42,19 +40,14 @@ namespace Tests
                 $"V\t{DriverKey}\tServiceTestsDword\t4\t2a000000\n" +
                 $"V\tHKEY_CURRENT_USER\\{DataConstants.CUI_ROOT_REGKEY}Display\\90001\tHue\t11\t{hue}\n");
 
-            // A port that nothing listens on: the driver-update job finds no service there.
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int freePort = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
             string service = typeof(ServiceProcess).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "Service").Value;
             var info = new ProcessStartInfo("script") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
             foreach (string arg in new[] { "-qfec", "exec " + service, "/dev/null" }) info.ArgumentList.Add(arg);
             info.Environment["TMPDIR"] = Dir;
             info.Environment["WINHOST_DIR"] = Dir;
             info.Environment["LIGHT_SENSOR_LUX_FILE"] = Path.Combine(Dir, "lux");
-            info.Environment["DSA_EXTERNAL_ADDRESS"] = $"http://127.0.0.1:{freePort}/DSA/External";
+            // A port that nothing listens on: the driver-update job finds no service there.
+            info.Environment["DSA_EXTERNAL_ADDRESS"] = DriverUpdateTests.FreeAddress();
             _script = Process.Start(info);
             _script.OutputDataReceived += (_, e) => { if (e.Data != null) Output.Enqueue(e.Data); };
             _script.BeginOutputReadLine();
@@ -78,7 +71,7 @@ namespace Tests
             }
         }
 
-        public static bool WaitFor(Func<bool> condition, int seconds)
+        public static bool WaitFor(Func<bool> condition, int seconds = 30)
         {
             for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < seconds; Thread.Sleep(100))
             {
