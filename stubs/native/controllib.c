@@ -174,7 +174,7 @@ static void feature_info(const Feature *f, PropertyInfo *value, void *custom)
 static void feature_value(const Feature *f, Property *value, void *custom)
 {
     char key[256];
-    snprintf(key, sizeof key, DRIVER_KEY "%s\\VideoProcessing\\%u", sim_devices[SIM_DEV_ADAPTER].driver, f->type);
+    sim_adapter_key(key, sizeof key, "VideoProcessing\\%u", f->type);
     DWORD type, len = sizeof *value;
     if (reg_get(key, "Value", &type, value, &len) != ERROR_SUCCESS)
     {
@@ -248,7 +248,7 @@ EXPORT uint32_t ctlGetSetVideoProcessingFeature(void *hDeviceAdapter, FeatureGet
         return CTL_RESULT_SUCCESS;
     }
     char key[256];
-    snprintf(key, sizeof key, DRIVER_KEY "%s\\VideoProcessing\\%u", sim_devices[SIM_DEV_ADAPTER].driver, f->type);
+    sim_adapter_key(key, sizeof key, "VideoProcessing\\%u", f->type);
     reg_set(key, "Value", REG_BINARY, &p->Value, sizeof p->Value);
     if (f->custom_size)
         reg_set(key, "Custom", REG_BINARY, p->pCustomValue, f->custom_size);

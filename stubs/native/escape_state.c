@@ -47,19 +47,13 @@ typedef struct
 typedef struct { uint32_t operation, status, param1, param2, param3, param4, param5; uint64_t kpeData; } DptfData;
 typedef struct { uint32_t type, bufferLength, dataLength; uint64_t pBuffer; } KpeData;
 
-static void adapter_key(char *key, size_t n, const char *sub)
-{
-    snprintf(key, n, DRIVER_KEY "%s\\%s", sim_devices[SIM_DEV_ADAPTER].driver, sub);
-}
-
 static int display_answer(uint32_t minor, uint8_t *args, uint32_t n)
 {
-    char sub[32], key[512];
+    char key[512];
     if (minor == COM_ESC_GET_SET_CSC_COEFFICIENTS && n >= sizeof(CscArgs) && ((CscArgs *)args)->matrixType == 0)
     {
         CscArgs *a = (CscArgs *)args;
-        snprintf(sub, sizeof sub, "Display\\%d", a->displayId);
-        adapter_key(key, sizeof key, sub);
+        sim_adapter_key(key, sizeof key, "Display\\%d", a->displayId);
         DWORD kept = sizeof a->coefficients + sizeof a->cscMode, type, len = kept;
         if (a->opType == 2)
             reg_set(key, "HueSaturationMatrix", REG_BINARY, a->coefficients, kept);
@@ -79,8 +73,7 @@ static int display_answer(uint32_t minor, uint8_t *args, uint32_t n)
     if (minor == COM_ESC_GET_SET_COLORSPACE && n >= sizeof(ColorSpaceArgs))
     {
         ColorSpaceArgs *a = (ColorSpaceArgs *)args;
-        snprintf(sub, sizeof sub, "Display\\%d", a->displayId);
-        adapter_key(key, sizeof key, sub);
+        sim_adapter_key(key, sizeof key, "Display\\%d", a->displayId);
         if (a->opType == 2 || a->opType == 3)
             reg_set_dword(key, "YCbCrPreference", a->enablePreference);
         else
@@ -121,7 +114,7 @@ static int dptf_answer(PowerControlArgs *a)
     code[4] = 0;
     if (code[0] == 'S')
         code[0] = 'G';
-    adapter_key(key, sizeof key, "DPTF");
+    sim_adapter_key(key, sizeof key, "DPTF");
     DWORD value;
     if (in->operation & 1) /* write */
     {

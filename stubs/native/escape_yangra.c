@@ -105,7 +105,7 @@ int escape_yangra_answer(uint32_t major, uint32_t minor, uint8_t *args, uint32_t
     {
         Sharpness *a = (Sharpness *)args;
         char key[512];
-        snprintf(key, sizeof key, DRIVER_KEY "%s\\Display\\%d", sim_devices[SIM_DEV_ADAPTER].driver, a->targetId);
+        sim_adapter_key(key, sizeof key, "Display\\%d", a->targetId);
         if (a->opcode == SHARPNESS_SET)
             reg_set_dword(key, "Sharpness", (DWORD)a->enable << 8 | a->intensity);
         else

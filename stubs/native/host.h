@@ -131,6 +131,8 @@ int reg_key_exists(const char *key);
 LONG reg_create_key(const char *key);
 DWORD reg_get_dword(const char *key, const char *name, DWORD dflt);
 LONG reg_set_dword(const char *key, const char *name, DWORD value);
+/* the adapter's driver key, then \ and the printf-formatted subkey (sub NULL: the key itself) */
+void sim_adapter_key(char *key, size_t n, const char *sub, ...) __attribute__((format(printf, 3, 4)));
 HKEY reg_handle(const char *key);                               /* new open-key handle */
 const char *reg_handle_path(HKEY h);                            /* NULL if not a key handle */
 

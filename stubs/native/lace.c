@@ -35,7 +35,7 @@ int lace_answer(int legacy, uint32_t minor, uint8_t *args, uint32_t n)
         || n != sizeof *p || p->operation != PWRCONS_OP_ALS_SETTINGS || p->opType != PWRCONS_OPTYPE_SET)
         return 0;
     char key[256];
-    snprintf(key, sizeof key, DRIVER_KEY "%s", sim_devices[SIM_DEV_ADAPTER].driver);
+    sim_adapter_key(key, sizeof key, NULL);
     reg_set_dword(key, "AmbientLightLux", p->params.als.lux);
     return 1;
 }

@@ -5,6 +5,7 @@
 #define _GNU_SOURCE
 #include "host.h"
 #include <dlfcn.h>
+#include <stdarg.h>
 #include <errno.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -218,6 +219,18 @@ int reg_builtin(const char *key, const char *name, DWORD *type, const void **dat
     *data = wbuf;
     *len = (DWORD)bytes;
     return 1;
+}
+
+void sim_adapter_key(char *key, size_t n, const char *sub, ...)
+{
+    int len = snprintf(key, n, DRIVER_KEY "%s", sim_devices[SIM_DEV_ADAPTER].driver);
+    if (!sub || len < 0 || (size_t)len + 1 >= n)
+        return;
+    key[len++] = '\\';
+    va_list ap;
+    va_start(ap, sub);
+    vsnprintf(key + len, n - len, sub, ap);
+    va_end(ap);
 }
 
 /* keys that exist on the machine from the start: the devices' hardware and driver keys */
