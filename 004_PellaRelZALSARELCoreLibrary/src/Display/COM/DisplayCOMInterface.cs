@@ -85,9 +85,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.COM
             catch (Exception ex)
             {
                 LoggingServices.Instance.WriteLine<DisplayCOMInterface>($"GetDisplayEDID. Exception:{ex.Message}{ex.InnerException}", LogLevel.Error);
-                // On failure null is returned and GetDisplayData passes it on with errorCode still
-                // 0.
-                return null;
+                // On failure the exception is passed on so GetDisplayData reports errorCode -2.
+                throw;
             }
         }
     }

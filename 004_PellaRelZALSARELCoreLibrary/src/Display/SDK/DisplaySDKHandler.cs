@@ -91,7 +91,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.SDK
 			catch (Exception e)
 			{
 				LoggingServices.Instance.WriteLine<DisplaySDKHandler>($"GetDisplayEDID. Exception:{e.Message + e.InnerException}", LogLevel.Error, null, LogFilters.None);
-				return null;
+				// The exception is passed on so the COM handler reports errorCode -2.
+				throw;
 			}
 		}
 
