@@ -417,9 +417,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Color
                     {
                         if (colorData[iCntr].DisplayID == displayId)
                         {
-                            // Hue is cached unchanged here, with no wrap into 0..360 as in
-                            // SetHueSaturation.
-                            colorData[iCntr].Hue = hue;
+                            // Hue is cached wrapped into 0..360, as in SetHueSaturation.
+                            colorData[iCntr].Hue = hue >= 0 ? hue : hue + 360;
                             colorData[iCntr].Saturation = saturation;
                             colorData[iCntr].ColorGamutExpansionLevel = gamutExpansionLevel;
 
