@@ -597,7 +597,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
                                 int j = 0;
                                 for (; j < 18; j++)
                                 {
-                                    arrDetailedMode[j] = oEDID_VERSION1_STRUCTURE_BLOCK1.ucEDID_DetailedRates[iTempIndex + j];
+                                    arrDetailedMode[j] = oEDID_VERSION1_STRUCTURE_BLOCK1.ucEDID_DetailedRates[(i * 18) + j];
                                 }
                                 iTempIndex = j;
                                 byte[] arrPixelClock = { oEDID_VERSION1_STRUCTURE_BLOCK1.ucEDID_DetailedRates[i], oEDID_VERSION1_STRUCTURE_BLOCK1.ucEDID_DetailedRates[i + 1] };
@@ -654,6 +654,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
                             {
                                 iNumShortAudioDesc = (int)(oEDID_VERSION1_BLOCK2.ucEDID_Extendedblock[BlockIndex] & CEA_DATABLOCK_LENGTH_MASK);
                                 GetModeFromShortVideoDescriptor(BlockIndex, iNumShortAudioDesc);
+                                BlockIndex += iNumShortAudioDesc;
                             }
                             else
                             {
