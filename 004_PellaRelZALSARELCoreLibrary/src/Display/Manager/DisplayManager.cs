@@ -54,6 +54,10 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                     {
                         LoggingServices.Instance.WriteLine<DisplayInfo>("CloneDisplays: Bad Display for cloning.", LogLevel.Error);
                     }
+                    else
+                    {
+                        retValue = DispModeError.Successful;
+                    }
 
                     return retValue;
                 }
@@ -436,11 +440,17 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
             try
             {
                 DCTargetBaseType targetBaseType = new DCTargetBaseType();
-                targetBaseType.header.size = (uint)Marshal.SizeOf(typeof(DCTargetDeviceName));
+                targetBaseType.header.size = (uint)Marshal.SizeOf(typeof(DCTargetBaseType));
                 targetBaseType.header.adapterId = targetInfo.adapterId;
                 targetBaseType.header.id = targetInfo.id;
                 targetBaseType.header.type = DCDeviceInfoType.GetTargetBaseType;
-                NativeMethods.DisplayConfigGetDeviceInfo(ref targetBaseType);
+                NativeMethods.WinError retVal = NativeMethods.DisplayConfigGetDeviceInfo(ref targetBaseType);
+
+                if (retVal != NativeMethods.WinError.Success)
+                {
+                    LoggingServices.Instance.WriteLine<DisplayInfo>("DCGetTargetOutputType: DisplayConfigGetDeviceInfo failed", LogLevel.Error);
+                    targetBaseType.OutputTechnology = targetInfo.outputTechnology;
+                }
 
                 // DisplayPort-embedded and UDI-embedded connectors are folded into Internal, so
                 // callers see one value for any built-in panel. Other is returned only when an
