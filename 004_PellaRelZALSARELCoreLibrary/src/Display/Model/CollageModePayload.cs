@@ -23,9 +23,10 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Model
     }
 
     /// <summary>
-    /// Not marked Serializable, unlike its container CollageModePayload, so binary serialization of
-    /// a payload holding a BezelInfo will throw.
+    /// Marked Serializable, like its container CollageModePayload, so binary serialization of
+    /// a payload holding a BezelInfo succeeds.
     /// </summary>
+    [System.Serializable]
     public sealed class BezelInfo : System.Object
     {
         public bool BezelEnabled { get; set; }
