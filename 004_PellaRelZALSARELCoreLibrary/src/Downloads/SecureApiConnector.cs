@@ -41,12 +41,12 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Downloads
             if(response1 != null && response1.StatusCode == HttpStatusCode.OK)
             {
                 var dir = new FileInfo(outputPath);
-                // Creates any missing parent folders. Without this, OpenWrite throws when the
+                // Creates any missing parent folders. Without this, File.Create throws when the
                 // folder does not exist.
                 dir.Directory.Create();
 
                 // save file
-                using(var stream = File.OpenWrite(outputPath))
+                using(var stream = File.Create(outputPath))
                 {
                     using(var sourceStream = response1.GetResponseStream())
                     {
