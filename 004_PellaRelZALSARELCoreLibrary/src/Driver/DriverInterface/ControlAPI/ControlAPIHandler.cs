@@ -185,15 +185,15 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                 // The buffer holds one native pointer per adapter. For example, three adapters
                 // with 8-byte pointers need 8 * 3 = 24 bytes.
                 int byteSize = (int)(sizeByte * adapter_count);
-                IntPtr TempAddress = Marshal.AllocHGlobal(byteSize);
+                IntPtr[] handles = new IntPtr[Math.Max(adapter_count, 1)];
 
                 // The count goes in by ref, so the library may lower adapter_count here. hDevices
                 // below is sized from the value after this call.
-                result = controlAPIWrapper.wCtlEnumerateDevices(hAPIHandle, ref adapter_count, ref TempAddress);
+                result = controlAPIWrapper.wCtlEnumerateDevices(hAPIHandle, ref adapter_count, ref handles[0]);
                 res = Marshal.GetLastWin32Error();
 
                 byte[] tmpBytes = default(byte[]);
-                tmpBytes = DriverInterface<IntPtr>.GetByteArray(TempAddress);
+                tmpBytes = MemoryMarshal.AsBytes(handles.AsSpan()).ToArray();
                 byte[] tempArr = new byte[sizeByte];
                 Array.Copy(tmpBytes, 0, tempArr, 0, sizeByte);
 
@@ -203,10 +203,10 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                 {
                     hDevices[i] = DriverInterface<IntPtr>.GetStructure(tempArr);
 
-                    int startIndex = i * sizeByte;
+                    int startIndex = (i + 1) * sizeByte;
                     if (startIndex < byteSize)
                     {
-                        Array.Copy(tmpBytes, (i * sizeByte), tempArr, 0, sizeByte);
+                        Array.Copy(tmpBytes, startIndex, tempArr, 0, sizeByte);
                     }
                 }
 
