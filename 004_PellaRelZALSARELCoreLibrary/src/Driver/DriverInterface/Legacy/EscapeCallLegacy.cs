@@ -158,7 +158,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
                 Buffer.BlockCopy(Cus709WBMatrix, 0, WGArgs.stCustomWGParams.flCSCCoefecients, fromIndex, sizeof(float) * 9);
 
                 //Set the 6in10FrameBufferCSC
-                matrixmult_3x3(Cus709WBMatrix, YUV_To_RGB_601, ref sixInX2);
+                matrixmult_3x3(CusWBMatrix, YUV_To_RGB_601, ref sixInX2);
                 fromIndex = 18 * sizeof(float);
                 Buffer.BlockCopy(sixInX2, 0, WGArgs.stCustomWGParams.flCSCCoefecients, fromIndex, sizeof(float) * 9);
             }
