@@ -168,8 +168,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
             ulong checkSum = 0;
             for (i = 0; i < arraySize; i++)
             {
-                checkSum += (ulong)(long)pBuffer;
-                pIntValue++;
+                checkSum += (ulong)Marshal.ReadInt64((IntPtr)pIntValue);
+                pIntValue += Marshal.SizeOf(typeof(long));
             }
             return (uint)checkSum;
         }
@@ -436,7 +436,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                         modeTable.ModeInfo[i].TgtMode.HActive = (uint)pin.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.activeSize.cx;
                         modeTable.ModeInfo[i].TgtMode.VActive = (uint)pin.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.activeSize.cy;
                         modeTable.ModeInfo[i].TgtMode.VRoundedRR = (uint)pin.CurrentMode.RefreshRate;
-                        modeTable.ModeInfo[i].TgtMode.IsInterlaced = (byte)(pin.CurrentMode.Interlaced ? 0 : 1);
+                        modeTable.ModeInfo[i].TgtMode.IsInterlaced = (byte)(pin.CurrentMode.Interlaced ? 1 : 0);
                         modeTable.ModeInfo[i].TgtMode.HTotal = (uint)pin.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.totalSize.cx;
                         modeTable.ModeInfo[i].TgtMode.VTotal = (uint)pin.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.totalSize.cy;
                         // This is the product of HTotal and VTotal, with no refresh rate factor.
