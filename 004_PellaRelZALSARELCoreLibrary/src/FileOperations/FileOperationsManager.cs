@@ -170,7 +170,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.FileOperations
 
 
                 // remove the existing target file if already present.
-                if (File.Exists(Path.Combine(targetDir, targetName)))
+                if (File.Exists(Path.Combine(targetDir, targetName))
+                    && !string.Equals(Path.GetFullPath(Path.Combine(targetDir, targetName)), Path.GetFullPath(Path.Combine(fileDir, fileName)), StringComparison.OrdinalIgnoreCase))
                 {
                     // The payload built here skips ValidatePayload; DeleteFileAsync reads only
                     // FileName and FileDir.
@@ -180,9 +181,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.FileOperations
                     await DeleteFileAsync(payloadFileDelete);
                 }
 
-                // Unpacks into the archive's own folder, not TargetDir. An entry that already
+                // Unpacks into TargetDir. An entry that already
                 // exists there makes this throw, which is caught below as a failure.
-                ZipFile.ExtractToDirectory(Path.Combine(fileDir, fileName), fileDir);
+                ZipFile.ExtractToDirectory(Path.Combine(fileDir, fileName), targetDir);
 
                 // Clean up the zip file after extract if its asked.
                 if (bool.TryParse(payload.FileInfo["DeleteSourceFile"], out bool deleteSourceFile) && deleteSourceFile)
