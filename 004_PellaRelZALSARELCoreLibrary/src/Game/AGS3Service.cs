@@ -314,6 +314,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Game
             }
             catch (Exception ex)
             {
+                returnPayload.Success = false;
                 returnPayload.ErrorMessage = ex.Message;
                 LoggingServices.Instance.WriteLine<AGS3Service>("IsOptimizationActiveAGS3Async. Exception:" + ex.Message + ex.InnerException, PellaRel.ZALSAREL.CoreLibrary.Logging.LogLevel.Error);
             }
