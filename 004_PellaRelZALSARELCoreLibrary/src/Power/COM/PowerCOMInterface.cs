@@ -34,7 +34,13 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.COM
                 if (strGUID != null && strGUID == "0d97108e-d009-4461-9220-854f1981d5df")
                 {
                     // Get DPTF Power Data
-                    return GetPowerParams().GetAwaiter().GetResult();
+                    byte[] powerData = GetPowerParams().GetAwaiter().GetResult();
+                    if (powerData == null)
+                    {
+                        errorCode = -2;
+                        return COMUtil.GetCode(-2);
+                    }
+                    return powerData;
                 }
 
                 // A null GUID also lands here, since the null check only guards the compare.
@@ -79,14 +85,12 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.COM
                 };
                 KPE_DATA output = new KPE_DATA();
                 IEscapeInterface e = new EscapeCall().GetEscapeInterface();
-                // When no escape interface exists the call is skipped and the zeroed output is
-                // still serialized, so the caller gets bytes that look like a result.
+                // When no escape interface exists the call is skipped and null is returned.
                 if (e != null)
                 {
                     LoggingServices.Instance.WriteLine<PowerCOMInterface>($"Calling DPTF", LogLevel.Debug);
                     NativeMethods.NTStatus status = e.ProcessGetKMDDTPFCall(input, ref output);
-                    // A failed driver status is only logged; the output is returned as if the call
-                    // had worked and errorCode stays 0.
+                    // A failed driver status is logged and null is returned.
                     if (status == NativeMethods.NTStatus.STATUS_SUCCESS)
                     {
                         LoggingServices.Instance.WriteLine<PowerCOMInterface>($"Calling DPTF - Success", LogLevel.Debug);
@@ -94,7 +98,12 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.COM
                     else
                     {
                         LoggingServices.Instance.WriteLine<PowerCOMInterface>($"Calling DPTF - Failed", LogLevel.Debug);
+                        return null;
                     }
+                }
+                else
+                {
+                    return null;
                 }
 
                 byte[] outputPayload = DriverInterface<KPE_DATA>.GetByteArray(output);
@@ -103,8 +112,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.COM
             catch (Exception ex)
             {
                 LoggingServices.Instance.WriteLine<PowerCOMInterface>($"GetPowerParams. Exception:{ex.Message}{ex.InnerException}", LogLevel.Error);
-                // Returning null here means GetPowerData hands back null with errorCode 0, not the
-                // error bytes.
+                // Returning null here makes GetPowerData hand back the error bytes with errorCode -2.
                 return null;
             }
         }
