@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Management;
 using Newtonsoft.Json;
 using PellaRel.ZALSAREL.CoreLibrary.Logging;
@@ -319,7 +320,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.SystemInformation
             data.MemoryType = GetRamType(table[memoryReadPointer + 0x12]); //RAM Type Details
             data.FormFactor = GetFormFactors(table[memoryReadPointer + 0x0E]);
             // The type detail is a little-endian 16-bit bit field starting at offset 0x13.
-            data.TypeDetail = GetTypeDetails(BitConverter.ToUInt16(table, memoryReadPointer + 0x13));
+            int typeDetail = BitConverter.ToUInt16(table, memoryReadPointer + 0x13);
+            data.TypeDetail = typeDetail == 0 ? GetTypeDetails(0) : string.Join(", ", Enumerable.Range(0, 16).Where(bit => (typeDetail & (1 << bit)) != 0).Select(bit => GetTypeDetails(1 << bit)));
             // The speed is a 16-bit value at offset 0x15 shown as MT/s; for example, bytes 0x40
             // 0x0C give "3136 MT/s". A zero value is printed as "0 MT/s".
             data.Speed = BitConverter.ToUInt16(table, memoryReadPointer + 0x15).ToString(System.Globalization.CultureInfo.InvariantCulture) + " MT/s";
