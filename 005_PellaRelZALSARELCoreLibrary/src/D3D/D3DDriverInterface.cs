@@ -417,7 +417,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.D3D
                 case AntiAliasing.AlwaysOn: // Force on or override on
                     switch (antiAliasingTypes)
                     {
-                        case AntiAliasingTypes.MSAA:
+                        case AntiAliasingTypes.CMAA:
                             appSettings.MSAAValue = D3D_MSAA.CUSTOM_MSAA_DISABLED;
                             appSettings.CMAAValue = D3D_CMAA.D3D_CMAA_OVERRIDE_APPLICATION;
                             break;
