@@ -356,10 +356,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.DataAccessService
                         return await Task.FromResult(true);
                     }
 
-                    // Id is not copied from the stored record. Update matches by Id, so the new
-                    // object's default Id decides which document, if any, is replaced.
+                    // Id is copied from the stored record, because Update matches by Id and
+                    // replaces that document.
                     DxDBAffinityData newData = new DxDBAffinityData
                     {
+                        Id = checkAppPresentInBackEnd.Id,
                         GameName = data.GameName,
                         DxDBOverriden = data.DxDBOverriden,
                         GPUChosen = data.GPUChosen
@@ -405,10 +406,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.DataAccessService
                         return await Task.FromResult(true);
                     }
 
-                    // Id is not copied here either. The same rule as the DxDBAffinityData overload
-                    // applies to which document Update replaces.
+                    // Id is copied here as well, for the same reason as in the DxDBAffinityData
+                    // overload.
                     DXDBGPUAffinity newData = new DXDBGPUAffinity
                     {
+                        Id = checkAppPresentInBackEnd.Id,
                         Name = data.Name,
                         Value = data.Value
                     };
