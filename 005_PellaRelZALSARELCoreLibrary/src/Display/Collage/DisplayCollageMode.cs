@@ -169,7 +169,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Collage
                     CollageTopology CollageInfo = new CollageTopology();
 
                     var escapeInterface = new EscapeCall().GetEscapeInterface(pathInfo.targetInfo.adapterId);
-                    if (escapeInterface.GetCollageTopology(ref CollageInfo) == (uint)GFX_STATUS.GFX_STATUS_SUCCESSFUL)
+                    if (escapeInterface != null && escapeInterface.GetCollageTopology(ref CollageInfo) == (uint)GFX_STATUS.GFX_STATUS_SUCCESSFUL)
                     {
                         return escapeInterface;
                     }
