@@ -22,6 +22,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Color
     {
         private const uint MAX_GAMMA_RAMP_VALUE = 65535U;
         private static List<DisplayColorData> _colorData = new List<DisplayColorData>();
+        private static Dictionary<int, GCP_Gamma> _defaultGamma = new Dictionary<int, GCP_Gamma>();
         public static long MAIN_GAMMA_DEFAULT { get; private set; }
 
         /// <summary>
@@ -115,6 +116,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Color
                     var driver = new EscapeCall().GetEscapeInterface(displayUID);
                     colorFeatureData.DisplayID = displayUID;
                     colorFeatureData.ColorFeatures = driver.GetDisplayColorsFeatures(displayUID);
+                    _defaultGamma[displayUID] = JsonConvert.DeserializeObject<GCP_Gamma>(JsonConvert.SerializeObject(colorFeatureData.ColorFeatures.GammaData));
                     // Cached defaults: brightness 0, contrast 50 and gamma 100 are the neutral
                     // points that CalculateGammaRamp expects, and gamut expansion level 5 is used
                     // before any user choice.
@@ -161,7 +163,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Color
                     DisplayColorData gCP_Gamma = item;
                     if (gCP_Gamma.DisplayID == displayID)
                     {
-                        defaultGamma = gCP_Gamma.ColorFeatures.GammaData;
+                        _defaultGamma.TryGetValue(displayID, out defaultGamma);
                         break;
                     }
                 }
@@ -385,7 +387,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Color
                     {
                         if (collection[i].DisplayID == displayID)
                         {
-                            collection[i].Hue = hue;
+                            collection[i].Hue = hue >= 0 ? hue : hue + 360;
                             collection[i].Saturation = saturation;
                             collection[i].ColorGamutExpansionLevel = gamutExpansionLevel;
                             IEscapeInterface driver = new EscapeCall().GetEscapeInterface(displayID);
