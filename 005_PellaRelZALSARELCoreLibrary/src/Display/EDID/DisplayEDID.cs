@@ -686,6 +686,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
                                     }
                                 }
                             }
+                            cnt--;
                         }
                         // The walk advances by the payload length plus the header byte, and stops
                         // once the block area given by byte 2 is used up.
