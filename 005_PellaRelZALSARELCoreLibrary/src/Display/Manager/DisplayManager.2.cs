@@ -354,9 +354,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                         // Prepend(-1) keeps Max from throwing on an empty sequence. With sources 0
                         // and 1 in use, the new source mode gets id 2.
                         int maxID = Enumerable.Max(pathInfo.Select(path => (int)path.sourceInfo.id).Prepend(-1));
-                        // The last mode entry is overwritten and reused as the new source mode for
-                        // the extended screen. Whatever that entry held before is lost.
-                        uint modeIDX = modeNum - 1;
+                        // A new mode entry is appended and used as the new source mode for the
+                        // extended screen.
+                        uint modeIDX = modeNum;
+                        Array.Resize(ref modeInfo, (int)modeNum + 1);
+                        modeNum = (uint)modeInfo.Length;
 
                         DCSourceMode mode = new DCSourceMode();
                         DisplayMode preferredMode = GetTargetPreferredMode(pathInfo[pathIndex].targetInfo);
@@ -492,9 +494,10 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
 
                 if (pathIndex == -1)
                 {
-                    // A screen with no active path is activated directly in clone topology. This
-                    // branch always returns Failed, even when activation succeeds.
-                    if (ActivateDisplay(displayID, DCTopologyId.Clone) != DispModeError.Successful)
+                    // A screen with no active path is activated directly in clone topology. The
+                    // result of the activation is returned.
+                    retVal = ActivateDisplay(displayID, DCTopologyId.Clone);
+                    if (retVal != DispModeError.Successful)
                     {
                         LoggingServices.Instance.WriteLine<DisplayInfo>("CloneDisplays: Bad Display for cloning.", LogLevel.Error);
                     }
@@ -635,6 +638,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                         modeInfo[srcIDX].sourceMode.position.x = 0;
                         modeInfo[srcIDX].sourceMode.position.y = 0;
 
+                        HashSet<uint> shiftedModes = new HashSet<uint>();
                         for (int i = 0; i < pathNum; ++i)
                         {
                             // Paths that share the chosen source are skipped. Their entry has
@@ -642,8 +646,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                             if (pathInfo[index].sourceInfo.id != pathInfo[i].sourceInfo.id || pathInfo[index].sourceInfo.modeInfoIdx != pathInfo[i].sourceInfo.modeInfoIdx)
                             {
                                 uint modeIDX = pathInfo[i].sourceInfo.modeInfoIdx;
-                                modeInfo[modeIDX].sourceMode.position.x -= x;
-                                modeInfo[modeIDX].sourceMode.position.y -= y;
+                                if (shiftedModes.Add(modeIDX))
+                                {
+                                    modeInfo[modeIDX].sourceMode.position.x -= x;
+                                    modeInfo[modeIDX].sourceMode.position.y -= y;
+                                }
                             }
                         }
 
