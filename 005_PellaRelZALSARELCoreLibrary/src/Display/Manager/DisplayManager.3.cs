@@ -57,9 +57,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                                 }
                             }
 
-                            // The last mode entry is overwritten and becomes the new source mode,
-                            // so whatever that slot held before is lost. This relies on the array
-                            // returned by GetDisplayConfig having at least one entry.
+                            // A new mode entry is appended at the end of the array and becomes
+                            // the new source mode, so the existing entries stay intact.
+                            Array.Resize(ref modeInfo, modeInfo.Length + 1);
                             uint newModeIndex = (uint)modeInfo.Length - 1u;
                             DCSourceMode sourceMode = default(DCSourceMode);
                             DisplayMode preferredMode = GetTargetPreferredMode(pathInfo[pathIndex].targetInfo);
