@@ -8,6 +8,8 @@ using PellaRel.ZALSAREL.COMLibrary.Power;
 using PellaRel.ZALSAREL.COMLibrary.System;
 using PellaRel.ZALSAREL.CoreLibrary.D3D.Model;
 using PellaRel.ZALSAREL.CoreLibrary.D3D.SDK.Model;
+using PellaRel.ZALSAREL.CoreLibrary.Display.Manager;
+using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Display.SDK.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model;
@@ -84,6 +86,17 @@ namespace Tests
             Assert.True(display.Active && display.Primary && display.IntelAdapter);
             Assert.True(display.DisplayModesCount > 0);
             Assert.All(display.ModeTables[..display.DisplayModesCount], m => Assert.True(m.Width > 0 && m.Height > 0 && m.RefreshRate > 0));
+        }
+
+        [Fact]
+        public void AnOsModeTheDriverLacksIsListedAtTheOptimalRefreshRate()
+        {
+            DisplayMode fullHD = new DisplayMode { Width = 1920, Height = 1080, RefreshRate = 60 };
+            DisplayMode hd = new DisplayMode { Width = 1280, Height = 720, RefreshRate = 60 };
+
+            var modes = DisplayManager.Instance.CreateMasterModeList(new DisplayAdapter { OptimalMode = fullHD }, new[] { fullHD, hd }, new[] { fullHD }, new[] { fullHD });
+
+            Assert.Contains(modes, m => m.Width == 1280 && m.Height == 720 && m.RefreshRate == 60);
         }
 
         [Fact]

@@ -459,7 +459,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                             {
                                 foreach (var optimalMode in optimalModes)
                                 {
-                                    if (!finalList.Where(x => (x.Width == optimalMode.Width) && (x.Height == optimalMode.Height) && (x.RefreshRate == optimalMode.RefreshRate) &&
+                                    if (!finalList.Where(x => (x.Width == mode.Width) && (x.Height == mode.Height) && (x.RefreshRate == optimalMode.RefreshRate) &&
                                                 (x.Interlaced == optimalMode.Interlaced)).Any())
                                     {
                                         // This keeps the OS resolution but takes the refresh rate
