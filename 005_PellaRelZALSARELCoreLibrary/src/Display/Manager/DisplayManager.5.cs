@@ -52,7 +52,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
 
                         QueryDriverModeTable(displayAdapter, ref driverModeTable, null);
 
-                        if (displayAdapter.driverModes.ModeTable != null)
+                        if (driverModeTable.ModeTable != null)
                         {
 
                             // A driver mode matches only if width, height, refresh rate and the
