@@ -58,7 +58,13 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
         /// <summary>
         /// Control enumerate devices
         /// </summary>
+        public static ctl_result_t ctlEnumerateDevices(IntPtr ctl_Api_Handle, ref uint pCount, out IntPtr[] pDevices)
+        {
+            pDevices = new IntPtr[pCount];
+            return ctlEnumerateDevicesNative(ctl_Api_Handle, ref pCount, pCount == 0 ? null : pDevices);
+        }
+
         [DllImport("ControlLib.dll", EntryPoint = "ctlEnumerateDevices", CallingConvention = CallingConvention.Cdecl)]
-        public static extern ctl_result_t ctlEnumerateDevices(IntPtr ctl_Api_Handle, ref uint pCount, out IntPtr[] pDevices);
+        private static extern ctl_result_t ctlEnumerateDevicesNative(IntPtr ctl_Api_Handle, ref uint pCount, [In, Out] IntPtr[] pDevices);
     }
 }

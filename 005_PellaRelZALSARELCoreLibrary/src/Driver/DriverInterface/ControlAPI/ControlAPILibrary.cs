@@ -59,8 +59,14 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
         /// pCount is passed by reference, so the native side reads the value given and can write
         /// back a count.
         /// </summary>
-        [DllImport("ControlLib.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern ctl_result_t ctlEnumerateDevices(IntPtr ctl_Api_Handle, ref uint pCount, out IntPtr[] pDevices);
+        public static ctl_result_t ctlEnumerateDevices(IntPtr ctl_Api_Handle, ref uint pCount, out IntPtr[] pDevices)
+        {
+            pDevices = new IntPtr[pCount];
+            return ctlEnumerateDevicesNative(ctl_Api_Handle, ref pCount, pCount == 0 ? null : pDevices);
+        }
+
+        [DllImport("ControlLib.dll", EntryPoint = "ctlEnumerateDevices", CallingConvention = CallingConvention.Cdecl)]
+        private static extern ctl_result_t ctlEnumerateDevicesNative(IntPtr ctl_Api_Handle, ref uint pCount, [In, Out] IntPtr[] pDevices);
 
     }
 }
