@@ -76,11 +76,12 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface
                 if (allocHGlobal != IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(allocHGlobal);
+                    allocHGlobal = IntPtr.Zero;
                 }
                 LoggingServices.Instance.WriteLine<DriverEscapeBuilder>("DriverInterface::GetStructure() - Exception:" + ex.Message + ex.InnerException, LogLevel.Error);
             }
-            // Reached only after the catch has freed the buffer, so the value returned here is a
-            // pointer that no longer refers to valid memory.
+            // Reached only after the catch has freed the buffer, so the value returned here is
+            // IntPtr.Zero.
             return allocHGlobal;
         }
 
