@@ -461,13 +461,13 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             {
                 uint numberOfPaths = (uint)topology.TotalNumberOfHTiles;
 
-                if (numberOfPaths == 0)
+                if (topology.TotalNumberOfVTiles > numberOfPaths)
                 {
                     numberOfPaths = (uint)topology.TotalNumberOfVTiles;
                 }
 
-                // One path per tile, taken from the horizontal tile count, or the vertical count
-                // when that is zero; a 3x1 layout gives 3 paths.
+                // One path per tile, taken from the larger of the horizontal and vertical tile
+                // counts; a 3x1 layout gives 3 paths.
                 DCPathInfo[] path = new DCPathInfo[numberOfPaths];
                 uint pathCount = (uint)path.Length;
                 // Each path reserves NumModesPerPath slots in the mode array; modeOffset below
