@@ -361,6 +361,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             CSCArgs.ulDisplayID = displayID;
             CSCArgs.stCustomWGParams.bEnableGamutExpansion = 0;
             CSCArgs.stCustomWGParams.bEnable = 1;
+            GFX_ESCAPE_HEADER EscapeHeader = GetDisplayHeader(CUI_COM_FUNCTIONS.COM_ESC_GET_SET_CSC_COEFFICIENTS);
+            DriverInterface<ColorDataLegacy.CUI_ESC_GET_SET_CSC_COEFFICIENTS_ARGS_WG>.InvokeDriverEscape(AdapterID, EscapeHeader, ref CSCArgs, false);
 
         }
 
