@@ -116,9 +116,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             matrixmult_3x3(postPreXYZ, YUV_To_RGB_709, ref RGB);
             stride = 108;
             Buffer.BlockCopy(RGB, 0, WGArgs.stCustomWGParams.flCSCCoefecients, stride, length);
-            // The YUV block here is derived from RGB, not from postPreXYZ, so this output differs
-            // from CalculateCSCCoeffs for the same input.
-            matrixmult_3x3(RGB, YUV_To_RGB_601, ref YUV);
+            // The YUV block here is derived from postPreXYZ, so this output matches
+            // CalculateCSCCoeffs for the same input.
+            matrixmult_3x3(postPreXYZ, YUV_To_RGB_601, ref YUV);
             stride = 72;
             Buffer.BlockCopy(YUV, 0, WGArgs.stCustomWGParams.flCSCCoefecients, stride, length);
 
