@@ -188,8 +188,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             CUI_ESC_CUSTOM_MODE[] customModes = new CUI_ESC_CUSTOM_MODE[10];
             uint numModes = QueryCustomModesFromDriver(displayID, ref customModes);
             // The loop runs up to numModes, which is also returned on failure paths where the
-            // array is not resized.
-            for (int count = 0; count < numModes; ++count)
+            // array is not resized, so it also stops at the array length.
+            for (int count = 0; count < numModes && count < customModes.Length; ++count)
             {
                 if (customModes[count].eCustomModeType == CUI_ESC_CUSTOM_MODE_TYPE.CUI_ESC_STANDARD_CUSTOM_MODE_TYPE)
                 {
