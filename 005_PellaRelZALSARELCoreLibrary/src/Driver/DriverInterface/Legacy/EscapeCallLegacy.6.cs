@@ -111,8 +111,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             SumOfEntries = 0;
             for (i = 0; i < BufSize; i++)
             {
-                SumOfEntries = SumOfEntries + (UInt64)pBuffer;
-                pCurBuff++;
+                SumOfEntries = SumOfEntries + (UInt64)Marshal.ReadInt64(new IntPtr(pCurBuff));
+                pCurBuff += sizeof(Int64);
             }
             return (uint)SumOfEntries;
         }
