@@ -124,15 +124,16 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             if (DisplayManager.Instance.GetDisplayConfig(flags, ref paths, ref modes) == 0)
             {
                 CUI_ESC_ROTATION_INFO_FOR_KVM_ARGS data = new CUI_ESC_ROTATION_INFO_FOR_KVM_ARGS();
-                // The escape structure holds four entries. More than four active paths would
-                // overrun these arrays inside the loop, and NumDisplays would still report the
-                // larger count.
+                // The escape structure holds four entries. Only the first four active paths are
+                // sent, and NumDisplays reports that count.
                 data.TargetID = new uint[4];
                 data.Rotation = new CUI_ESC_PIPE_ORIENTATION[4];
-                data.NumDisplays = (uint)paths.Length;
+                data.NumDisplays = (uint)Math.Min(paths.Length, data.TargetID.Length);
                 int i = 0;
                 foreach (var path in paths)
                 {
+                    if (i >= data.TargetID.Length)
+                        break;
                     data.TargetID[i] = (uint)path.targetInfo.id;
                     // The raw rotation value is cast to DCRotation. Any value outside the four
                     // mapped cases becomes PIPE_ORIENTATION_UNDEFINED instead of failing.
@@ -401,10 +402,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
                     // stays set even when the caller marks that feature as unsupported.
                     aviFrameInfo.dwFlags |= CUI_ESC_INFOFRAME_FLAG.CUI_ESC_AVI_FLAG_ITCONTENT;
                     aviFrameInfo.bITContent = connector.displayProcessing.CurrentITContent.HasFlag(ITContent.Enable) ? (byte)1 : (byte)0;
-                    // The switch matches the whole CurrentITContent value. A value that combines
-                    // the Enable bit with a content type matches no case and falls to NODATA,
-                    // unless Enable shares a bit value with one of the listed types.
-                    switch (connector.displayProcessing.CurrentITContent)
+                    // The switch matches CurrentITContent with the Enable bit masked off, so a
+                    // value that combines Enable with a content type selects that type.
+                    switch (connector.displayProcessing.CurrentITContent & ~ITContent.Enable)
                     {
                         case ITContent.Graphics:
                             aviFrameInfo.dwITContentType = CUI_ESC_AVI_IT_CONTENT.CUI_ESC_AVI_ITC_NODATA;
