@@ -328,9 +328,12 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
                     OpType = PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_GET,
                     PwrSrcType = PWR_SRC_FLAG.PWR_DC,
                 };
-                // The GET status is not checked, so if the read fails, the SET still goes ahead
-                // with whatever mask the struct holds.
-                GetPowerConservationData(ref powerConservation);
+                // A failed GET is returned, so no SET is built from an empty mask.
+                status = GetPowerConservationData(ref powerConservation);
+                if (status != NTStatus.Success)
+                {
+                    return status;
+                }
                 PowerFeatures powerdata = ParsePowerFeatures((int)powerConservation.OpParameters.FeatureSettingsParam.Policy.Enabled.PowerFeatures);
                 powerdata.DFPS = enable;
                 // The enabled mask is rebuilt from the parsed flags, changing only the DFPS bit,

@@ -333,7 +333,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             argument.PwrSrcType = PWR_SRC_FLAG.PWR_DC;
             // This read fills argument with the current DC feature settings. The set below then
             // writes the whole block back with only one field changed.
-            GetPowerConservationData(ref argument);
+            var getStatus = GetPowerConservationData(ref argument);
+            if (getStatus != GFXNTSTATUS.Success)
+            {
+                return getStatus;
+            }
             PowerFeatures powerFeatures = ParsePowerFeatures((int)argument.OpParameters.FeatureSettingsParam.Policy.Enabled.PowerFeatures);
             powerFeatures.DPS = value;
             // Only the DPS bit takes the new value. Every other bit is copied from the settings
@@ -376,7 +380,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             argument.Operation = PWRCONS_OPERATION.PWRCONS_OP_FEATURE_SETTINGS;
             argument.OpType = PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_GET;
             argument.PwrSrcType = PWR_SRC_FLAG.PWR_DC;
-            GetPowerConservationData(ref argument);
+            var getStatus = GetPowerConservationData(ref argument);
+            if (getStatus != GFXNTSTATUS.Success)
+            {
+                return getStatus;
+            }
             // Only the base low refresh rate is changed. All other DPS parameters and feature
             // flags read above are sent back as they were.
             argument.OpParameters.FeatureSettingsParam.DpsParams.BaseLowRefreshRate = value;

@@ -389,7 +389,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
 
             // No PowerPlan is set before this GET, so the struct's default plan value goes to the
             // driver. Whatever plan comes back is the one written by the SET below.
-            GetPowerConservationData(ref pwrConsParams); //Get to update POWER_PLAN_TYPE
+            var getStatus = GetPowerConservationData(ref pwrConsParams); //Get to update POWER_PLAN_TYPE
+            if (getStatus != NativeMethods.NTStatus.Success)
+            {
+                return getStatus;
+            }
 
             var powerFeatures = ParsePowerFeatures((int)pwrConsParams.OpParameters.FeatureSettingsParam.Policy.Enabled.PowerFeatures);
 
@@ -422,7 +426,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
 
             // Reading first keeps every other feature setting in place, so the SET changes only
             // BaseLowRefreshRate. The value is passed through without a range check.
-            GetPowerConservationData(ref pwrConsParams); //Get to update POWER_PLAN_TYPE
+            var getStatus = GetPowerConservationData(ref pwrConsParams); //Get to update POWER_PLAN_TYPE
+            if (getStatus != NativeMethods.NTStatus.Success)
+            {
+                return getStatus;
+            }
 
             //SetBaseLowRefreshRate
             pwrConsParams.OpParameters.FeatureSettingsParam.DpsParams.BaseLowRefreshRate = (value);
