@@ -201,12 +201,12 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             }
 
             GFX_ESCAPE_HEADER escapeHeader = GetDisplayHeader(CUI_COM_FUNCTIONS.COM_ESC_SET_BEZEL);
-            // The escape is sent before the source offsets below are adjusted, and its status is
-            // what this method returns even when the later collage update fails.
+            // The escape is sent before the source offsets below are adjusted. Its status is
+            // returned when it fails; otherwise the later collage update status is returned.
             NativeMethods.NTStatus retStatus = DriverInterface<DisplayDataLegacy.CUI_ESC_GET_SET_BEZEL_ARGS>.InvokeDriverEscape(AdapterID, escapeHeader, ref bezelGetSetArg);
 
             //Calculate total offset for gfx driver
-            int totalXYOffset = (collagePayload.BezelInfo.BezelValue0 + collagePayload.BezelInfo.BezelValue1);
+            int totalXYOffset = collagePayload.BezelInfo.BezelEnabled ? (collagePayload.BezelInfo.BezelValue0 + collagePayload.BezelInfo.BezelValue1) : 0;
 
             // Each path's source origin on the collage axis is shifted by the new total minus the
             // old one. With an old sum of 40 and new values 30 and 30, a source X of 1920 becomes
@@ -225,8 +225,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
                     cuiTopology.stPathInfo[i].stModeInfo.usSourceX += (ushort)totalXYOffset;
                 }
             }
-            UpdateCollageBezel(topology, cuiTopology);
-            return retStatus;
+            NativeMethods.NTStatus updateStatus = UpdateCollageBezel(topology, cuiTopology);
+            return (retStatus == NativeMethods.NTStatus.Success) ? updateStatus : retStatus;
         }
 
 
