@@ -99,10 +99,10 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
             for (Counter = 0; Counter < DwCounter; Counter++)
             {
                 // Accumulate Value
-                RetVal += (ulong)pBuffer;
+                RetVal += (ulong)Marshal.ReadInt64((IntPtr)Address);
 
                 // Increment the address
-                Address++;
+                Address += sizeof(Int64);
             }
 
             return (UInt32)RetVal;
@@ -379,7 +379,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                         modeTable.ModeInfo[i].TgtMode.HActive = display.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.activeSize.cx;
                         modeTable.ModeInfo[i].TgtMode.VActive = display.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.activeSize.cy;
                         modeTable.ModeInfo[i].TgtMode.VRoundedRR = (uint)display.CurrentMode.RefreshRate;
-                        modeTable.ModeInfo[i].TgtMode.IsInterlaced = (byte)(display.CurrentMode.Interlaced ? 0 : 1);
+                        modeTable.ModeInfo[i].TgtMode.IsInterlaced = (byte)(display.CurrentMode.Interlaced ? 1 : 0);
                         modeTable.ModeInfo[i].TgtMode.HTotal = display.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.totalSize.cx;
                         modeTable.ModeInfo[i].TgtMode.VTotal = display.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.totalSize.cy;
                         // DotClock here is only the product of the total sizes, with no refresh
