@@ -34,15 +34,20 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
             if ((NativeMethods.NTStatus)DisplayManager.Instance.GetDisplayConfig(flags, ref activePaths, ref modeInfoArray) == NativeMethods.NTStatus.Success)
             {
                 var args = new DD_CUI_ESC_ROTATION_INFO_FOR_KVM_ARGS();
-                // The driver args hold at most 4 targets. With more than 4 active paths, the index
-                // in the loop runs past the end and throws IndexOutOfRangeException.
+                // The driver args hold at most 4 targets. With more than 4 active paths, only the
+                // first 4 are sent.
                 args.TargetID = new uint[4];
                 args.Rotation = new DD_CUI_ESC_PIPE_ORIENTATION[4];
-                args.NumDisplays = (uint)activePaths.Length;
+                args.NumDisplays = (uint)Math.Min(activePaths.Length, args.TargetID.Length);
                 var index = 0;
 
                 foreach (var path in activePaths)
                 {
+                    if (index >= args.TargetID.Length)
+                    {
+                        break;
+                    }
+
                     args.TargetID[index] = path.targetInfo.id;
 
                     // A rotation value outside the four handled cases is sent to the driver as 0
@@ -200,10 +205,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                 {
                     aviInfoFrame.Flags |= DD_CUI_ESC_INFOFRAME_FLAG.DD_CUI_ESC_AVI_FLAG_ITCONTENT;
                     aviInfoFrame.ITContent = connector.displayProcessing.CurrentITContent.HasFlag(ITContent.Enable) ? (byte)1 : (byte)0;
-                    // The switch tests the whole CurrentITContent value. If the Enable flag is
-                    // combined with a content type, no case matches and the default NODATA is
-                    // used.
-                    switch (connector.displayProcessing.CurrentITContent)
+                    // The switch tests CurrentITContent with the Enable flag removed, so only the
+                    // content type is matched.
+                    switch (connector.displayProcessing.CurrentITContent & ~ITContent.Enable)
                     {
                         case ITContent.Graphics:
                             aviInfoFrame.ITContentType = DD_CUI_ESC_AVI_IT_CONTENT.DD_CUI_ESC_AVI_ITC_NODATA;
