@@ -312,7 +312,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                 // whole struct.
                 header.Size = (uint)(sizePcInfo - Marshal.SizeOf(typeof(GFX_ESCAPE_HEADER_VER_2)));
                 var pTmpData = Marshal.AllocHGlobal(sizePcInfo + (int)header.Size);
-                header.CheckSum = SumOfBufferData(pTmpData, header.Size);
+                Marshal.StructureToPtr(pc_info, pTmpData, false);
+                header.CheckSum = SumOfBufferData(IntPtr.Add(pTmpData, Marshal.SizeOf(typeof(GFX_ESCAPE_HEADER_VER_2))), header.Size);
                 pc_info.Header = header;
 
 
