@@ -131,10 +131,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
 
                 var getpOutGetKProgramSize = getPowerInfoSIze + getKHeader.Size;
                 IntPtr getpOutGetKProgram = Marshal.AllocHGlobal((int)getpOutGetKProgramSize);
+                Marshal.StructureToPtr(getdata, getpOutGetKProgram, false);
 
-                // The header checksum is the sum over Size bytes of this block, worked out before
-                // the header is attached to the escape data.
-                getKHeader.CheckSum = SumOfBufferData(getpOutGetKProgram, getKHeader.Size);
+                // The header checksum is the sum over the Size bytes that follow the header in this
+                // block, worked out before the header is attached to the escape data.
+                getKHeader.CheckSum = SumOfBufferData(IntPtr.Add(getpOutGetKProgram, Marshal.SizeOf(typeof(GFX_ESCAPE_HEADER_VER_2))), getKHeader.Size);
                 getdata.Header = getKHeader;
 
                 // The escape data is passed by ref, so the driver sees the pDataIn and pDataOut
@@ -297,9 +298,10 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
 
                 var setpOutGetKProgramSize = getPowerInfoSIze + setKHeader.Size;
                 IntPtr setpOutGetKProgram = Marshal.AllocHGlobal((int)setpOutGetKProgramSize);
+                Marshal.StructureToPtr(setdata, setpOutGetKProgram, false);
 
                 // The checksum covers Size bytes of the block, as in the get path.
-                setKHeader.CheckSum = SumOfBufferData(setpOutGetKProgram, setKHeader.Size);
+                setKHeader.CheckSum = SumOfBufferData(IntPtr.Add(setpOutGetKProgram, Marshal.SizeOf(typeof(GFX_ESCAPE_HEADER_VER_2))), setKHeader.Size);
                 setdata.Header = setKHeader;
 
                 ntStatus = DriverInterface<PC_ESCAPE_INFO>.InvokeDriverEscapePower(AdapterID,
