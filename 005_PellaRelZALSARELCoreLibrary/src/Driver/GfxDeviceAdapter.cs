@@ -177,7 +177,21 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver
                     if (uDisplayDevice.DeviceID.Substring(index + 4, 4) == "8086")
                     {
                         hDC = NativeMethods.CreateDC(null, uDisplayDevice.DeviceName, null, 0);
-                        if (hDC != IntPtr.Zero) break;
+                        if (hDC != IntPtr.Zero)
+                        {
+                            // Keep this DC only if it belongs to the requested adapter; with no
+                            // adapter requested (a zero LUID) the first one is kept.
+                            if (adapterID.LowPart == 0 && adapterID.HighPart == 0) break;
+                            PellaRel.ZALSAREL.CoreLibrary.Driver.Native.D3DKMT_OPENADAPTERFROMHDC probe = new PellaRel.ZALSAREL.CoreLibrary.Driver.Native.D3DKMT_OPENADAPTERFROMHDC();
+                            probe.hDc = hDC;
+                            if (NativeMethods.D3DKMTOpenAdapterFromHdc(ref probe) == 0)
+                            {
+                                CloseAdapter(probe.hAdapter);
+                                if (probe.AdapterLuid.LowPart == adapterID.LowPart && probe.AdapterLuid.HighPart == adapterID.HighPart) break;
+                            }
+                            NativeMethods.DeleteDC(hDC);
+                            hDC = IntPtr.Zero;
+                        }
                     }
                 }
 
