@@ -51,27 +51,27 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Logging
 
             if (logLevel == LogLevel.Trace && logger.IsEnabled(NLog.LogLevel.Trace))
             {
-                logger.Trace(message);
+                logger.Trace(exception, message);
             }
             else if (logLevel == LogLevel.Debug && logger.IsEnabled(NLog.LogLevel.Debug))
             {
-                logger.Debug(message);
+                logger.Debug(exception, message);
             }
             else if (logLevel == LogLevel.Error && logger.IsEnabled(NLog.LogLevel.Error))
             {
-                logger.Error(message);
+                logger.Error(exception, message);
             }
             else if (logLevel == LogLevel.Fatal && logger.IsEnabled(NLog.LogLevel.Fatal))
             {
-                logger.Fatal(message);
+                logger.Fatal(exception, message);
             }
             else if (logLevel == LogLevel.Info && logger.IsEnabled(NLog.LogLevel.Info))
             {
-                logger.Info(message);
+                logger.Info(exception, message);
             }
             else if (logLevel == LogLevel.Warning && logger.IsEnabled(NLog.LogLevel.Warn))
             {
-                logger.Warn(message);
+                logger.Warn(exception, message);
             }
         }
 
