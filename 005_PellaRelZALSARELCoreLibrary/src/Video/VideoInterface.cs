@@ -98,13 +98,12 @@ public class VideoInterface
             setSCC.bEnabled = false;
         }
 
-        // Fallback on any driver result other than success. The applied flag comes from the cached
-        // support flag, while the four values come straight from the payload. So after a disabled
-        // call the flag keeps its earlier state.
+        // Fallback on any driver result other than success. The applied flag and the four values
+        // come straight from the payload.
         if (!SendToDriver(setSCC))
         {
             // Each value is written as a DWORD under the MediaKeys key in HKLM.
-            RegistryService.WriteHKLM("MediaKeys", ProcAmpApplyAlways, StandardColorCorrectionSupported, RegistryValueKind.DWord);
+            RegistryService.WriteHKLM("MediaKeys", ProcAmpApplyAlways, setSCC.bEnabled, RegistryValueKind.DWord);
             RegistryService.WriteHKLM("MediaKeys", ProcAmpBrightness, setSCC.Brightness, RegistryValueKind.DWord);
             RegistryService.WriteHKLM("MediaKeys", ProcAmpContrast, setSCC.Contrast, RegistryValueKind.DWord);
             RegistryService.WriteHKLM("MediaKeys", ProcAmpHue, setSCC.Hue, RegistryValueKind.DWord);
@@ -139,7 +138,7 @@ public class VideoInterface
 
         currentFeature = Video_Procesing_Features.VIDEO_PROCESSING_FEATURE_STANDARD_COLOR_CORRECTION;
         
-        AllVideoSettings? allVideo = null;
+        AllVideoSettings? allVideo = new AllVideoSettings();
 
         if (allVideo != null)
         {
