@@ -40,7 +40,7 @@ namespace PellaRel.ZALSAREL.WinService.LACE.Driver
                 {
                     OldVersion = 0,
                     Operation = PWRCONS_OPERATION.PWRCONS_OP_ALS_SETTINGS,
-                    OpType = PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_SET,
+                    OpType = PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_GET,
                 };
 
                 // Get initial data first

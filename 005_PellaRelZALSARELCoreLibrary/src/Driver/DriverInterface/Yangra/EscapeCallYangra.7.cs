@@ -278,7 +278,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                     {
                         OldVersion = 0,
                         Operation = PowerDataLegacy.PWRCONS_OPERATION.PWRCONS_OP_ALS_SETTINGS,
-                        OpType = PowerDataLegacy.PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_SET,
+                        OpType = PowerDataLegacy.PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_GET,
                     };
 
                     // This GET uses the ALS operation set up above. Operation and OpType are
