@@ -46,7 +46,7 @@ namespace PellaRel.ZALSAREL.WinService
                         loggingBuilder.ClearProviders();
                         var target = new FileTarget("File")
                         {
-                            FileName = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/Intel/GCC/gcc_svc_log_" + DateTime.Now.ToShortDateString() + ".txt",
+                            FileName = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/Intel/GCC/gcc_svc_log_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt",
                             Layout = "${longdate} ${uppercase:${level}} ${message} ${exception:format=ToString}",
                             ArchiveFileName = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Intel/GCC/gcc_svc_log_{#}.txt",
                             ArchiveEvery = FileArchivePeriod.Day,
