@@ -278,7 +278,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                     {
                         OldVersion = 0,
                         Operation = PowerDataLegacy.PWRCONS_OPERATION.PWRCONS_OP_ALS_SETTINGS,
-                        OpType = PowerDataLegacy.PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_SET,
+                        OpType = PowerDataLegacy.PWRCONS_OPERATION_TYPE.PWRCONS_OPTYPE_GET,
                     };
 
                     // This GET uses the ALS operation set up above. Operation and OpType are
@@ -389,7 +389,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
 
             // No PowerPlan is set before this GET, so the struct's default plan value goes to the
             // driver. Whatever plan comes back is the one written by the SET below.
-            GetPowerConservationData(ref pwrConsParams); //Get to update POWER_PLAN_TYPE
+            var getStatus = GetPowerConservationData(ref pwrConsParams); //Get to update POWER_PLAN_TYPE
+            if (getStatus != NativeMethods.NTStatus.Success)
+            {
+                return getStatus;
+            }
 
             var powerFeatures = ParsePowerFeatures((int)pwrConsParams.OpParameters.FeatureSettingsParam.Policy.Enabled.PowerFeatures);
 
@@ -422,7 +426,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
 
             // Reading first keeps every other feature setting in place, so the SET changes only
             // BaseLowRefreshRate. The value is passed through without a range check.
-            GetPowerConservationData(ref pwrConsParams); //Get to update POWER_PLAN_TYPE
+            var getStatus = GetPowerConservationData(ref pwrConsParams); //Get to update POWER_PLAN_TYPE
+            if (getStatus != NativeMethods.NTStatus.Success)
+            {
+                return getStatus;
+            }
 
             //SetBaseLowRefreshRate
             pwrConsParams.OpParameters.FeatureSettingsParam.DpsParams.BaseLowRefreshRate = (value);
