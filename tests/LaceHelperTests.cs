@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The light-sensor helper (007) run as a process on a simulated machine of its own (its own
+    /// The light-sensor helper run as a process on a simulated machine of its own (its own
     /// WINHOST_DIR) and a lux file; where it waits for a key it runs under a pseudo-terminal
     /// (script), as it runs from a terminal.
     /// </summary>

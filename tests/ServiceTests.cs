@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The background service (008) run as a process under a pseudo-terminal (script, which the
+    /// The background service run as a process under a pseudo-terminal (script, which the
     /// light-sensor helper's console needs), with a folder of its own: its temp folder (so its pipe),
     /// the stand-in registry and the light-sensor file.
     /// </summary>

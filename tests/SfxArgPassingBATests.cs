@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The installer plug-in (009) run by the engine stand-in under Mono, with a bundle of packages
+    /// The installer plug-in run by the engine stand-in under Mono, with a bundle of packages
     /// that echo what they are given.
     /// </summary>
     public class SfxArgPassingBATests

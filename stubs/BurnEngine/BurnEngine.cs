@@ -1,5 +1,5 @@
 // Stand-in for the installer engine's part that hosts a bootstrapper application (the installer
-// plug-in, 009): it loads the plug-in through BootstrapperCore's own BootstrapperApplicationFactory
+// plug-in): it loads the plug-in through BootstrapperCore's own BootstrapperApplicationFactory
 // in a domain configured by the plug-in's BootstrapperCore.config, implements the engine calls the
 // plug-in makes (Detect, Plan, Apply, Quit, Log, string variables) and raises the callbacks the
 // plug-in overrides in the engine's order. Its packages come from a bundle file; it exits with the

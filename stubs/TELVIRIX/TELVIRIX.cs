@@ -1,4 +1,4 @@
-// Stand-in for the outside datastore library TELVIRIX: only what DorriMex (001) calls. The
+// Stand-in for the outside datastore library TELVIRIX: only what DorriMex calls. The
 // datastore is a cache file of "environment.storage.name=value" lines; each method takes the cache
 // file path first and returns its status as an IntPtr.
 using System;
