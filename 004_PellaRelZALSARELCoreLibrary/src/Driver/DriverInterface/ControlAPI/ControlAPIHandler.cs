@@ -181,7 +181,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                     return result;
                 }
 
-                int sizeByte = (int)Marshal.SizeOf(typeof(IntPtr));
+                int sizeByte = Marshal.SizeOf(typeof(IntPtr));
                 // The buffer holds one native pointer per adapter. For example, three adapters
                 // with 8-byte pointers need 8 * 3 = 24 bytes.
                 int byteSize = (int)(sizeByte * adapter_count);
@@ -192,8 +192,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                 result = controlAPIWrapper.wCtlEnumerateDevices(hAPIHandle, ref adapter_count, ref handles[0]);
                 res = Marshal.GetLastWin32Error();
 
-                byte[] tmpBytes = default(byte[]);
-                tmpBytes = MemoryMarshal.AsBytes(handles.AsSpan()).ToArray();
+                byte[] tmpBytes = MemoryMarshal.AsBytes(handles.AsSpan()).ToArray();
                 byte[] tempArr = new byte[sizeByte];
                 Array.Copy(tmpBytes, 0, tempArr, 0, sizeByte);
 
@@ -442,7 +441,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                 capability.pFeatureDetails = tempAddress;
 
                 // Capabilities are always queried on the first enumerated adapter.
-                result = controlAPIWrapper.wCtlGetSupportedVideoProcessingCapabilities(hDevices[(int)0], ref capability);
+                result = controlAPIWrapper.wCtlGetSupportedVideoProcessingCapabilities(hDevices[0], ref capability);
 
                 // The details copy is freed as soon as the call returns. pCustomValue inside it
                 // belongs to the caller and is not freed here.
@@ -490,7 +489,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
 
                 // All video processing reads and writes go to hDevices[0] only. Other adapters are
                 // never addressed by these calls.
-                result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[(int)0], ref getSetVideoPro);
+                result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[0], ref getSetVideoPro);
                 if (result == ctl_result_t.CTL_RESULT_SUCCESS)
                 {
                     // On success the caller owns this unmanaged buffer and must release it with
@@ -523,7 +522,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                 getSetVideoPro.bSet = 0;
                 getSetVideoPro.ValueType = ctl_property_value_type_t.CTL_PROPERTY_VALUE_TYPE_BOOL;
 
-                result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[(int)0], ref getSetVideoPro);
+                result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[0], ref getSetVideoPro);
                 if (result == ctl_result_t.CTL_RESULT_SUCCESS)
                 {
                     // Only an Enable value of exactly 1 counts as on; any other value reads as
@@ -556,7 +555,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                 getSetVideoPro.bSet = 0;
                 getSetVideoPro.ValueType = ctl_property_value_type_t.CTL_PROPERTY_VALUE_TYPE_UINT32;
 
-                result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[(int)0], ref getSetVideoPro);
+                result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[0], ref getSetVideoPro);
                 if (result == ctl_result_t.CTL_RESULT_SUCCESS)
                 {
                     return getSetVideoPro.Value.UIntType;
@@ -796,7 +795,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                     getSetVideoPro.CustomValueSize = customValueSize;
                     getSetVideoPro.pCustomValue = pCustomValue;
 
-                    result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[(int)0], ref getSetVideoPro);
+                    result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[0], ref getSetVideoPro);
                 }
                 else
                 {
@@ -1059,7 +1058,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                     getSetVideoPro.Value.BoolType.Enable = 1;
                 }
 
-                result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[(int)0], ref getSetVideoPro);
+                result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[0], ref getSetVideoPro);
                 if (result == ctl_result_t.CTL_RESULT_SUCCESS)
                 {
                     return NTStatus.Success;
@@ -1093,7 +1092,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                 // value to the driver.
                 getSetVideoPro.Value.UIntType = value;
 
-                result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[(int)0], ref getSetVideoPro);
+                result = controlAPIWrapper.wCtlGetSetVideoProcessingFeature(hDevices[0], ref getSetVideoPro);
                 if (result == ctl_result_t.CTL_RESULT_SUCCESS)
                 {
                     return NTStatus.Success;
