@@ -144,11 +144,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                         if (path.flags.HasFlag(DCPathInfoFlags.DCPathActive))
                         {
                             // Get current mode details
-                            bool bIgnoreDisplay;
-                            displayAdapter.CurrentMode = GetTargetCurrentMode(displayAdapter.targetID, out bIgnoreDisplay, bIsInternalPanelPortrait, displayAdapter.adapterID);
+                            bool bValidMonitor;
+                            displayAdapter.CurrentMode = GetTargetCurrentMode(displayAdapter.targetID, out bValidMonitor, bIsInternalPanelPortrait, displayAdapter.adapterID);
 
                             // Check whether this monitor is ghost, then ignore.
-                            if (bIgnoreDisplay == false)
+                            if (bValidMonitor == false)
                             {
                                 LoggingServices.Instance.WriteLine<DisplayInfo>("EnumDisplayDevices: Ghost monitor caught. ID:" + displayAdapter.displayUID + " ", LogLevel.Info);                                
                                 continue;
