@@ -212,18 +212,23 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                     dcModeInfo[sourceModeIdx].sourceMode.position.x = 0;
                     dcModeInfo[sourceModeIdx].sourceMode.position.y = 0;
 
+                    HashSet<ushort> shiftedModes = new HashSet<ushort>();
                     for (int index = 0; index < cpathInfo; index++)
                     {
                         // Paths with the chosen path's source id and source mode index are
-                        // skipped, so the mode already zeroed is not shifted again.
+                        // skipped, so the mode already zeroed is not shifted again; a source mode
+                        // that several paths share is shifted once.
                         if (dcPathInfo[pathIndex].sourceInfo.id == dcPathInfo[index].sourceInfo.id &&
                                dcPathInfo[pathIndex].sourceInfo.sourceModeIdx == dcPathInfo[index].sourceInfo.sourceModeIdx)
                         {
                             continue;
                         }
                         ushort srcModeIdx = dcPathInfo[index].sourceInfo.sourceModeIdx;
-                        dcModeInfo[srcModeIdx].sourceMode.position.x -= originalX;
-                        dcModeInfo[srcModeIdx].sourceMode.position.y -= originalY;
+                        if (shiftedModes.Add(srcModeIdx))
+                        {
+                            dcModeInfo[srcModeIdx].sourceMode.position.x -= originalX;
+                            dcModeInfo[srcModeIdx].sourceMode.position.y -= originalY;
+                        }
                     }
 
                     SdcFlags flags = SdcFlags.UseSuppliedDisplayConfig | SdcFlags.Apply | SdcFlags.SaveToDatabase | SdcFlags.VirtualModeAware;
@@ -291,10 +296,10 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.Manager
                     }
                     else if (topologyId == DCTopologyId.Extend)
                     {
-                        // The new source mode is written into the second-to-last slot of the
-                        // queried mode array, replacing the entry there; with 6 modes this is slot
-                        // 4.
-                        ushort appendModeAt = (ushort)(dcModeInfo.Length - 2);
+                        // A new mode entry is appended to the queried mode array and becomes
+                        // the new source mode, so the existing entries stay intact.
+                        Array.Resize(ref dcModeInfo, dcModeInfo.Length + 1);
+                        ushort appendModeAt = (ushort)(dcModeInfo.Length - 1);
 
                         DCSourceMode dcSourceMode = new DCSourceMode();
                         DisplayMode info = GetTargetPreferredMode(dcPathInfo[indexFromDisplayID].targetInfo);
