@@ -181,10 +181,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                     return result;
                 }
 
-                int sizeByte = Marshal.SizeOf(typeof(IntPtr));
-                // The buffer holds one native pointer per adapter. For example, three adapters
-                // with 8-byte pointers need 8 * 3 = 24 bytes.
-                int byteSize = (int)(sizeByte * adapter_count);
+                // The buffer holds one native pointer per adapter.
                 IntPtr[] handles = new IntPtr[Math.Max(adapter_count, 1)];
 
                 // The count goes in by ref, so the library may lower adapter_count here. hDevices
@@ -192,22 +189,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.ControlAPI
                 result = controlAPIWrapper.wCtlEnumerateDevices(hAPIHandle, ref adapter_count, ref handles[0]);
                 res = Marshal.GetLastWin32Error();
 
-                byte[] tmpBytes = MemoryMarshal.AsBytes(handles.AsSpan()).ToArray();
-                byte[] tempArr = new byte[sizeByte];
-                Array.Copy(tmpBytes, 0, tempArr, 0, sizeByte);
-
                 hDevices = new IntPtr[adapter_count];
-
-                for (int i = 0; i < adapter_count; i++)
-                {
-                    hDevices[i] = DriverInterface<IntPtr>.GetStructure(tempArr);
-
-                    int startIndex = (i + 1) * sizeByte;
-                    if (startIndex < byteSize)
-                    {
-                        Array.Copy(tmpBytes, startIndex, tempArr, 0, sizeByte);
-                    }
-                }
+                Array.Copy(handles, hDevices, Math.Min(handles.Length, hDevices.Length));
 
                 if (result != ctl_result_t.CTL_RESULT_SUCCESS)
                 {
