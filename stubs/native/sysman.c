@@ -45,7 +45,7 @@ typedef struct { uint8_t enabled; int32_t power, interval; } SustainedLimit;
 typedef struct { uint8_t enabled; int32_t power; } BurstLimit;
 typedef struct { int32_t powerAC, powerDC; } PeakLimit;
 typedef struct { uint32_t stype; void *pNext; uint32_t type; uint8_t onSubdevice; uint32_t subDeviceId; uint8_t canControl, isThrottleEventSupported; double min, max; } FreqProperties;
-typedef struct { double max, min; } FreqRange;
+typedef struct { double min, max; } FreqRange;
 typedef struct { uint32_t stype; void *pNext; double currentVoltage, request, tdp, efficient, actual; uint32_t throttleReasons; } FreqState;
 typedef struct { uint64_t throttleTime, timeStamp; } ThrottleTime;
 typedef struct { uint8_t enableLowToHigh, enableHighToLow; double threshold; } TempThreshold;

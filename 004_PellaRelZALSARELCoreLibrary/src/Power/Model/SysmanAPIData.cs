@@ -596,14 +596,13 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.Model
         }
 
         /// <summary>
-        /// max comes before min here, which is the reverse of zet_freq_properties_t, so keep this
-        /// field order.
+        /// min comes before max, as in zet_freq_properties_t and the native layout.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
         public struct zet_freq_range_t
         {
-            public double max;
             public double min;
+            public double max;
         }
 
         /// <summary>
