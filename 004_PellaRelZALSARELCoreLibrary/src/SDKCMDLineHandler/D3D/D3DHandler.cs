@@ -107,11 +107,17 @@ namespace PellaRel.ZALSAREL.CoreLibrary.SDKCMDLineHandler.D3D
                // The request goes to AGS3Service as a JSON string; CallFromApp is false because
                // this path runs from the command line rather than the app.
                var returnStr = await new Game.AGS3Service().Invoke(Newtonsoft.Json.JsonConvert.SerializeObject(payload));
-                // The deserialized response is not inspected, so StatusCode stays at the
-                // ReturnPayload default whatever the bridge reports.
+                // A response that reports failure, or none at all, gives -1 as every other failure
+                // in this class does.
                 if (returnStr != null)
                 {
                     var responsePayload = Newtonsoft.Json.JsonConvert.DeserializeObject<IGLOOBridgeReturnPayload>(returnStr);
+                    returnPayload.StatusCode = responsePayload.Success ? 0 : -1;
+                    returnPayload.ErrorMessage = responsePayload.ErrorMessage;
+                }
+                else
+                {
+                    returnPayload.StatusCode = -1;
                 }
             }
             catch (System.Exception ex)
