@@ -12,10 +12,10 @@ namespace PellaRel.ZALSAREL.CoreLibrary.SystemInformation
     public static class AlsSensorAvailability
     {
         /// <summary>
-        /// The result is only stored in a local and nothing is returned, so callers learn only that
-        /// the check ran; errors are logged.
+        /// True when the default light sensor gives a reading; false otherwise, and after an error,
+        /// which is logged.
         /// </summary>
-        public static async Task AlsSensorAvailableAsync()
+        public static async Task<bool> AlsSensorAvailableAsync()
         {
             bool sensorAvailable = false;
 
@@ -46,6 +46,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.SystemInformation
             {
                 LoggingServices.Instance.WriteLine<PlatformCapability>("AlsSensorAvailableAsync. Exception:" + ex.Message + ex.InnerException?.ToString(), LogLevel.Error);
             }
+            return sensorAvailable;
         }
 
         /// <summary>

@@ -13,12 +13,10 @@ namespace PellaRel.ZALSAREL.WinService.BackgroundActivity.System
         /// </summary>
         public async Task Invoke()
         {
-            // The result of the availability call is not stored, so this stays false on every
-            // path.
             var isSensorAvailable = false;
             try
             {
-                await AlsSensorAvailability.AlsSensorAvailableAsync();
+                isSensorAvailable = await AlsSensorAvailability.AlsSensorAvailableAsync();
             }
             catch (Exception ex)
             {
