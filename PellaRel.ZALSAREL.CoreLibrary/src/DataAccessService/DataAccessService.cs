@@ -454,11 +454,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.DataAccessService
                     // because it happens outside the try block, and no averages are logged.
                     throw new ArgumentNullException(paramName: nameof(profileTable));
                 }
-                // Each pass deserializes a fresh copy from the same string, so every pass raises
-                // Id and ProgramId by one from the input values. All 1000 upserts therefore target
-                // the same document key, not 1000 different keys.
-                ++profileTable.Id;
-                ++profileTable.ProgramId;
+                // Each pass deserializes a fresh copy from the same string, so all 1000 upserts
+                // target the same document key, the input's Id.
                 act = DateTime.Now;
                 // A DateTime tick is 100 nanoseconds, so ticks times 100 gives nanoseconds and the
                 // two divisions by 1000 give milliseconds. For example, a gap of 25,000 ticks is
