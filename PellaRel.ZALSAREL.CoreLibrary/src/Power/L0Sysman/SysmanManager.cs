@@ -557,12 +557,12 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Power.L0Sysman
         }
 
         /// <summary>
-        /// Serialises the value returned by GetSysmanDataAsync with Newtonsoft.Json default
+        /// Serialises the payload that GetSysmanDataAsync returns with Newtonsoft.Json default
         /// settings.
         /// </summary>
         public static string GetSysmanData()
         {
-            string jsonOutput = JsonConvert.SerializeObject(GetSysmanDataAsync());
+            string jsonOutput = JsonConvert.SerializeObject(GetSysmanDataAsync().Result);
             return jsonOutput;
         }
 
