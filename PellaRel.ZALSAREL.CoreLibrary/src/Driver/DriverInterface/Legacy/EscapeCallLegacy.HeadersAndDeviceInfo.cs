@@ -122,9 +122,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
             HDMIData hdmiData = new HDMIData();
             try
             {
-                // HDMI_PRESENT is set before the escape. Whether the escape fails or throws, the
-                // JSON still carries it, and Success keeps its default.
-                hdmiData.HDMIConstants = HDMIConstants.HDMI_PRESENT;
+                // INVALID is set before the escape. When the escape fails or throws, the JSON
+                // carries it, and Success keeps its default.
+                hdmiData.HDMIConstants = HDMIConstants.INVALID;
 
                 var data = new CUI_ESC_QUERY_DISPLAY_DETAILS_ARGS();
                 GFX_ESCAPE_HEADER gfxHeader = GetDisplayHeader(CUI_COM_FUNCTIONS.SB_ESC_QUERY_DISPLAY_DETAILS);
@@ -134,14 +134,13 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Legacy
                 {
                     hdmiData.Success = true;
 
-                    // Both port-type branches set HDMI_PRESENT.
                     if (data.ePortType == CUI_ESC_PORT_TYPES.CUI_ESC_INTHDMIB_PORT)
                     {
                         hdmiData.HDMIConstants = HDMIConstants.HDMI_PRESENT;
                     }
                     else
                     {
-                        hdmiData.HDMIConstants = HDMIConstants.HDMI_PRESENT;
+                        hdmiData.HDMIConstants = HDMIConstants.HDMI_NOTPRESENT;
                     }
                 }
                 
