@@ -255,9 +255,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.D3D
                 {
                     // registry         
                     RegistryService.DeleteHKLM("3D", profileName, true);
+                    RegistryService.DeleteHKCU("3D", profileName, true);
+                    WriteToDriverRegistryPath(profileName, null);
 
-                    // The registry value is deleted first. If that throws, the store entry is kept
-                    // and the status stays false.
+                    // The registry values are deleted first. If that throws, the store entry is
+                    // kept and the status stays false.
                     await new D3DManager().DeleteD3DSettingsAsync(profileName);
 
                     boolStatus = true;
@@ -446,10 +448,10 @@ namespace PellaRel.ZALSAREL.CoreLibrary.D3D
 
             WriteToDriverRegistryPath(appName, appBytes);
 
-            // ASCII turns every byte above 127 into '?', so the store may not hold the same bytes
+            // Latin-1 maps each byte to one character and back, so the store holds the same bytes
             // as the registry. The save task is not awaited, and its failures are only logged
             // inside D3DManager.
-            string strByteData = System.Text.Encoding.ASCII.GetString(appBytes);
+            string strByteData = System.Text.Encoding.Latin1.GetString(appBytes);
             new D3DManager().SetD3DSettingsAsync(appName, strByteData, luid);
         }
 
@@ -471,7 +473,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.D3D
                 WriteToDriverRegistryPath("Global", globalBytes);
                 WriteToDriverRegistryPath("GlobalN", globalBytes);
 
-                string strByteData = System.Text.Encoding.ASCII.GetString(globalBytes);
+                string strByteData = System.Text.Encoding.Latin1.GetString(globalBytes);
 
                 // This save is not awaited either. The escape and registry writes above happen
                 // whatever the store result is.
@@ -482,7 +484,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.D3D
         private void WriteToDriverRegistryPath(string appName, byte[] appBytes)
         {
             // Errors are logged and swallowed so that a failed driver registry write does not stop
-            // the store write that follows.
+            // the store write that follows. Null appBytes delete the value instead.
             try
             {
                 D3DSettingsRegistry settingRegistryInfo = new D3DSettingsRegistry

@@ -17,9 +17,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.D3D
         {
             try
             {
-                // The text is assumed to come from an ASCII decode of the original bytes, so any
-                // bytes above 127 come back as '?' and not as their original values.
-                byte[] byteData = Encoding.ASCII.GetBytes(data);
+                // The text is assumed to come from a Latin-1 decode of the original bytes, so each
+                // character comes back as its original byte.
+                byte[] byteData = Encoding.Latin1.GetBytes(data);
 
                 var d3dAppSettings = new D3DAppDriverData()
                 {
@@ -62,7 +62,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.D3D
                 // The full settings string is logged at Debug level on every save.
                 LoggingServices.Instance.WriteLine<D3DManager>("SetD3DGlobalSettingsAsync. Data: " + data, LogLevel.Debug, null, LogFilters.None);
 
-                byte[] byteData = Encoding.ASCII.GetBytes(data);
+                byte[] byteData = Encoding.Latin1.GetBytes(data);
 
                 var d3dGlobalSettings = new D3DGlobalSettingData()
                 {

@@ -221,19 +221,18 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
         /// </summary>
         public static bool DeleteHKLM(string subKey, string valueName, bool writeable = false, bool registry32 = false)
         {
-            uint access = KEY_READ | KEY_WRITE | (registry32 ? KEY_WOW64_32KEY : 0);
-            if (NativeMethods.RegOpenKeyEx(NativeMethods.HKEY_LOCAL_MACHINE, DataConstants.CUI_ROOT_REGKEY + subKey, 0, access, out IntPtr hKey) != NativeMethods.WinError.Success)
-            {
-                return false;
-            }
-            bool result = NativeMethods.RegDeleteValue(hKey, valueName) == NativeMethods.WinError.Success;
-            NativeMethods.RegCloseKey(hKey);
-            return result;
+            return DeleteValue(NativeMethods.HKEY_LOCAL_MACHINE, subKey, valueName, registry32);
+        }
+
+        public static bool DeleteHKCU(string subKey, string valueName, bool writeable = false, bool registry32 = false)
+        {
+            return DeleteValue(NativeMethods.HKEY_CURRENT_USER, subKey, valueName, registry32);
         }
 
         /// <summary>
         /// Writes a binary 3D setting into the driver key of each present display device whose PCI
-        /// location is one of the setting's; false when it was written to none.
+        /// location is one of the setting's, or deletes it there when its Value is null; false when
+        /// it was written to (or deleted from) none.
         /// </summary>
         public static bool SetD3DSettingDriverRegPath(D3DSettingsRegistry settingRegistryInfo)
         {
@@ -263,7 +262,7 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
                         LoggingServices.Instance.WriteLine<RegistryCalls>("SetD3DSettingDriverRegPath: Unable to open RegKey.", LogLevel.Error);
                         continue;
                     }
-                    written |= NativeMethods.RegSetValueEx(hKey, settingRegistryInfo.Name, 0, (uint)RegistryValueKind.Binary, settingRegistryInfo.Value, settingRegistryInfo.Value.Length) == NativeMethods.WinError.Success;
+                    written |= (settingRegistryInfo.Value == null ? NativeMethods.RegDeleteValue(hKey, settingRegistryInfo.Name) : NativeMethods.RegSetValueEx(hKey, settingRegistryInfo.Name, 0, (uint)RegistryValueKind.Binary, settingRegistryInfo.Value, settingRegistryInfo.Value.Length)) == NativeMethods.WinError.Success;
                     NativeMethods.RegCloseKey(hKey);
                 }
             }
@@ -414,6 +413,18 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Registry
             {
                 NativeMethods.RegCloseKey(hKey);
             }
+            return result;
+        }
+
+        private static bool DeleteValue(IntPtr root, string subKey, string valueName, bool registry32)
+        {
+            uint access = KEY_READ | KEY_WRITE | (registry32 ? KEY_WOW64_32KEY : 0);
+            if (NativeMethods.RegOpenKeyEx(root, DataConstants.CUI_ROOT_REGKEY + subKey, 0, access, out IntPtr hKey) != NativeMethods.WinError.Success)
+            {
+                return false;
+            }
+            bool result = NativeMethods.RegDeleteValue(hKey, valueName) == NativeMethods.WinError.Success;
+            NativeMethods.RegCloseKey(hKey);
             return result;
         }
     }

@@ -72,8 +72,8 @@ namespace PellaRel.ZALSAREL.CoreLibrary.D3D.SDK
                     case D3DGuids.GUID_SAVE_GAME_DATA:
                         {
                             InputDataSaveD3DGameSettings inputData = DriverInterface<InputDataSaveD3DGameSettings>.GetStructure(inputByteData);
-                            // D3DManager keeps the settings as the ASCII text of their bytes.
-                            string settings = Encoding.ASCII.GetString(DriverInterface<D3DApplicationSettings>.GetByteArray(inputData.d3DApplicationSettings));
+                            // D3DManager keeps the settings as the Latin-1 text of their bytes.
+                            string settings = Encoding.Latin1.GetString(DriverInterface<D3DApplicationSettings>.GetByteArray(inputData.d3DApplicationSettings));
                             LUID luid = new EscapeCall().GetAdapterID();
                             returnData.Status = new D3DManager().SetD3DSettingsAsync(inputData.GameName, settings, luid).GetAwaiter().GetResult() ? 0 : -1;
                             break;
