@@ -439,11 +439,11 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                         modeTable.ModeInfo[i].TgtMode.IsInterlaced = (byte)(pin.CurrentMode.Interlaced ? 1 : 0);
                         modeTable.ModeInfo[i].TgtMode.HTotal = (uint)pin.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.totalSize.cx;
                         modeTable.ModeInfo[i].TgtMode.VTotal = (uint)pin.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.totalSize.cy;
-                        // This is the product of HTotal and VTotal, with no refresh rate factor.
-                        // For example, 2200 * 1125 = 2475000. The multiply is done in uint before
+                        // This is the product of HTotal, VTotal and the refresh rate. For example,
+                        // 2200 * 1125 * 60 = 148500000. HTotal * VTotal is multiplied in uint before
                         // the conversion to double, so a product above 4294967295 wraps unless the
                         // build checks overflow.
-                        modeTable.ModeInfo[i].TgtMode.DotClock = (double)(modeTable.ModeInfo[i].TgtMode.HTotal * modeTable.ModeInfo[i].TgtMode.VTotal);
+                        modeTable.ModeInfo[i].TgtMode.DotClock = (double)(modeTable.ModeInfo[i].TgtMode.HTotal * modeTable.ModeInfo[i].TgtMode.VTotal) * modeTable.ModeInfo[i].TgtMode.VRoundedRR;
                         modeTable.ModeInfo[i].TgtMode.ModeId.Value = pin.modeID;
                         modeTable.ModeInfo[i].SrcMode.PixelFormatMask = (uint)pin.CurrentMode.PinnedModeInfo.sourceMode.pixelFormat;
                         // The visible width is clamped to the active width. For example, a source

@@ -382,9 +382,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra
                         modeTable.ModeInfo[i].TgtMode.IsInterlaced = (byte)(display.CurrentMode.Interlaced ? 1 : 0);
                         modeTable.ModeInfo[i].TgtMode.HTotal = display.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.totalSize.cx;
                         modeTable.ModeInfo[i].TgtMode.VTotal = display.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.totalSize.cy;
-                        // DotClock here is only the product of the total sizes, with no refresh
-                        // factor. For example, 2200 × 1125 gives 2,475,000.
-                        modeTable.ModeInfo[i].TgtMode.DotClock = modeTable.ModeInfo[i].TgtMode.HTotal * modeTable.ModeInfo[i].TgtMode.VTotal;
+                        // DotClock is the product of the total sizes and the refresh rate. For
+                        // example, 2200 × 1125 at 60 Hz gives 148,500,000.
+                        modeTable.ModeInfo[i].TgtMode.DotClock = modeTable.ModeInfo[i].TgtMode.HTotal * modeTable.ModeInfo[i].TgtMode.VTotal * modeTable.ModeInfo[i].TgtMode.VRoundedRR;
                         modeTable.ModeInfo[i].TgtMode.ModeId.Value = display.modeID;
                         modeTable.ModeInfo[i].SrcMode.PixelFormatMask = (uint)display.CurrentMode.PinnedModeInfo.sourceMode.pixelFormat;
                         // The visible width is capped at the active width. For example, a
