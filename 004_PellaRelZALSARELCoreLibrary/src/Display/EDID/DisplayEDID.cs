@@ -334,13 +334,12 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
         /// <returns></returns>
         public static NTStatus GetEDID(string displayUID, uint blockNum, ref byte[] edid)
         {
-            // The status stays Success when an exception is caught, so callers cannot detect a
-            // failed read from the return value alone.
-            NTStatus status = NTStatus.Success;
+            // The status stays Unsuccessful when an exception is caught.
+            NTStatus status = NTStatus.Unsuccessful;
             try
             {
-                // -1 means the identifier is not a known display. The call then returns Success
-                // and leaves edid unchanged.
+                // -1 means the identifier is not a known display. The call then returns
+                // Unsuccessful and leaves edid unchanged.
                 int displayId = DisplayManager.Instance.IsDisplayIDValid(displayUID);
                 if (displayId != -1)
                 {

@@ -163,9 +163,9 @@ namespace PellaRel.ZALSAREL.CoreLibrary.Display.EDID
 
         public static NativeMethods.NTStatus GetEDID(string displayUID, uint blockNum, ref byte[] edid)
         {
-            // The status starts as Success, so an unknown display id returns Success and leaves
-            // edid untouched.
-            NativeMethods.NTStatus ntStatus = NativeMethods.NTStatus.Success;
+            // The status starts as Unsuccessful, so an unknown display id or an exception returns
+            // it and leaves edid untouched.
+            NativeMethods.NTStatus ntStatus = NativeMethods.NTStatus.Unsuccessful;
             try
             {
                 int displayId = DisplayManager.Instance.IsDisplayIDValid(displayUID);
