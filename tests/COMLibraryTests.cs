@@ -1,19 +1,23 @@
 using System;
 using Newtonsoft.Json;
 using System.Linq;
+using System.Threading.Tasks;
 using PellaRel.ZALSAREL.COMLibrary;
 using PellaRel.ZALSAREL.COMLibrary.D3D;
 using PellaRel.ZALSAREL.COMLibrary.Display;
 using PellaRel.ZALSAREL.COMLibrary.Power;
 using PellaRel.ZALSAREL.COMLibrary.System;
+using PellaRel.ZALSAREL.CoreLibrary.D3D;
 using PellaRel.ZALSAREL.CoreLibrary.D3D.Model;
 using PellaRel.ZALSAREL.CoreLibrary.D3D.SDK.Model;
+using PellaRel.ZALSAREL.CoreLibrary.Display.EDID;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Manager;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Display.SDK.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
+using PellaRel.ZALSAREL.CoreLibrary.Registry;
 using PellaRel.ZALSAREL.CoreLibrary.SystemInformation.SDK.Model;
 using Xunit;
 
@@ -73,6 +77,9 @@ namespace Tests
             Assert.Equal(0, panel.EDIDBlock1Byte[..128].Sum(b => b) % 256);
             Assert.True(panel.SupportedModesCount > 0);
             Assert.Contains(panel.SupportedModes[..panel.SupportedModesCount], m => m.Width == 1920 && m.Height == 1080);
+            // A display id that no display has reads nothing, and says so.
+            byte[] edid = new byte[128];
+            Assert.Equal(NativeMethods.NTStatus.Unsuccessful, DisplayEDID.GetEDID("1", 0, ref edid));
         }
 
         [Fact]
@@ -225,6 +232,30 @@ namespace Tests
 
             Assert.Equal(0, errorCode);
             Assert.Equal(NativeMethods.NTStatus.NotSupported, (NativeMethods.NTStatus)DriverInterface<SDKSetD3DReturn>.GetStructure(bytes).Status);
+        }
+
+        [Fact]
+        public async Task ADeletedProfileLeavesNoRegistryValue()
+        {
+            D3DDriverInterface d3d = new D3DDriverInterface();
+            await d3d.SetD3DDriverProfile("{\"GameName\":\"COMLibraryTests\"}");
+            Assert.NotNull(RegistryService.ReadHKCU("3D", "COMLibraryTests.demo"));
+            Assert.True(InDriverKey("COMLibraryTests.demo"));
+
+            await d3d.DeleteD3DDriverProfile("COMLibraryTests.demo");
+
+            Assert.Null(RegistryService.ReadHKLM("3D", "COMLibraryTests.demo"));
+            Assert.Null(RegistryService.ReadHKCU("3D", "COMLibraryTests.demo"));
+            Assert.False(InDriverKey("COMLibraryTests.demo"));
+        }
+
+        private static bool InDriverKey(string name)
+        {
+            IntPtr key = RegistryService.GetHKRHandle();
+            int type = 0, size = 0;
+            bool found = NativeMethods.RegQueryValueEx(key, name, IntPtr.Zero, ref type, IntPtr.Zero, ref size) == NativeMethods.WinError.Success;
+            NativeMethods.RegCloseKey(key);
+            return found;
         }
 
         [Fact]

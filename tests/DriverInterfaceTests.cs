@@ -1,5 +1,10 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using PellaRel.ZALSAREL.CoreLibrary.Display.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface;
+using PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
+using static PellaRel.ZALSAREL.CoreLibrary.Driver.DriverInterface.Yangra.Model.DisplayDataYangra;
 using PellaRel.ZALSAREL.CoreLibrary.SystemInformation.Model;
 using Xunit;
 
@@ -37,6 +42,30 @@ namespace Tests
             Assert.Equal(NativeMethods.NTStatus.Success, escapeCall.GetSystemInformation(adapter.AdapterID, ref systemInformation));
             Assert.NotEqual(CoreFamily.GenUnknown, adapter.GenCoreFamily);
             Assert.Equal(adapter.GenCoreFamily, escapeCall.GetCoreFamily(systemInformation));
+        }
+
+        [Fact]
+        public void APanelOnAnotherPortIsNotHDMI()
+        {
+            // The simulated panel's port type, as the legacy driver answers it, is the analog port.
+            HDMIData hdmi = JsonConvert.DeserializeObject<HDMIData>(new EscapeCall().GetEscapeInterface(0x1100).GetDisplayHDMIInfo(0x1100));
+
+            Assert.True(hdmi.Success);
+            Assert.Equal(HDMIConstants.HDMI_NOTPRESENT, hdmi.HDMIConstants);
+        }
+
+        [Fact]
+        public void APinnedModesDotClockIsItsTotalSizeTimesItsRefreshRate()
+        {
+            PinnedDisplay other = new PinnedDisplay { displayID = 2 };
+            other.CurrentMode.RefreshRate = 60;
+            other.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.totalSize.cx = 2200;
+            other.CurrentMode.PinnedModeInfo.targetMode.targetVideoSignalInfo.totalSize.cy = 1125;
+            DD_CUI_ESC_QUERY_MODE_TABLE_ARGS modeTable = new DD_CUI_ESC_QUERY_MODE_TABLE_ARGS { ModeInfo = new DD_CUI_ESC_PINNED_MODE_INFO[8] };
+
+            new EscapeCallYangra(default).GetPinModeInfo(ref modeTable, new DriverModeTable { displayID = 1 }, new List<PinnedDisplay> { other, new PinnedDisplay { displayID = 1 } });
+
+            Assert.Equal(2200u * 1125u * 60u, modeTable.ModeInfo[0].TgtMode.DotClock);
         }
     }
 }

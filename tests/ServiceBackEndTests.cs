@@ -14,8 +14,10 @@ using PellaRel.ZALSAREL.CoreLibrary.Display.Svc;
 using PellaRel.ZALSAREL.CoreLibrary.Display.Svc.Model;
 using PellaRel.ZALSAREL.CoreLibrary.Driver.Native;
 using PellaRel.ZALSAREL.CoreLibrary.DSA;
+using PellaRel.ZALSAREL.CoreLibrary.Power.L0Sysman;
 using PellaRel.ZALSAREL.CoreLibrary.Power.Svc;
 using PellaRel.ZALSAREL.CoreLibrary.Registry;
+using PellaRel.ZALSAREL.CoreLibrary.SystemInformation;
 using PellaRel.ZALSAREL.CoreLibrary.SystemInformation.Svc;
 using PellaRel.ZALSAREL.CoreLibrary.Video.Svc;
 using Xunit;
@@ -102,6 +104,8 @@ namespace Tests
             Assert.Equal("16", (string)gpu["SysmanPciPayload"]["Width"]);
             Assert.Equal("16 GB", (string)gpu["SysmanMemoryPayload"]["0"]["MemorySize"]);
             Assert.Equal("2", (string)gpu["SysmanMemoryPayload"]["0"]["NumChannels"]);
+            // The JSON form holds the same payload, not the task around it.
+            Assert.Equal("2", (string)JObject.Parse(SysmanManager.GetSysmanData())["SysmanAllPayloads"]["3E92"]["SysmanMemoryPayload"]["0"]["NumChannels"]);
         }
     }
 
@@ -125,6 +129,8 @@ namespace Tests
             {
                 Environment.SetEnvironmentVariable("LIGHT_SENSOR_LUX_FILE", luxFile);
                 Assert.Equal("1", await system.GetSystemData(AlsSensorGuid, null));
+                // The service's startup probe sees the same sensor.
+                Assert.True(await AlsSensorAvailability.AlsSensorAvailableAsync());
 
                 SetDisableAlsLace(1);
                 Assert.Equal("0", await system.GetSystemData(AlsSensorGuid, null));
@@ -132,6 +138,7 @@ namespace Tests
 
                 Environment.SetEnvironmentVariable("LIGHT_SENSOR_LUX_FILE", null);
                 Assert.Equal("0", await system.GetSystemData(AlsSensorGuid, null));
+                Assert.False(await AlsSensorAvailability.AlsSensorAvailableAsync());
             }
             finally
             {
